@@ -1,0 +1,29 @@
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.LORVARELLib.Logger.Reporting;
+using com.beltelor.LORVARELLib.Logger.Reporting.SentryAPI;
+
+namespace com.beltelor.LORVARELGame {
+  public static class LORVARELSettingsSample {
+    public static readonly bool portrait = true;
+    public static readonly bool androidUseStableLayout = false;
+    public static readonly bool LORVARELGameAutoSetup = false;
+    public static readonly ErrorReporter.AppInfo appInfo = new ErrorReporter.AppInfo(GeneratedBuildInfo.bundleIdentifier, GeneratedBuildInfo.bundleVersion, GeneratedBuildInfo.productName);
+    public static string appName { get { return appInfo.productName; } }
+    public static string appVersion { get { return appInfo.bundleVersion; } }
+    public static readonly int screenTimeout = -1;
+    public static readonly string sentryDsn = GeneratedBuildInfo.sentryDSN;
+    public static readonly string[] configurationUrls = F.arrayFill(3,
+      idx => $"http://{idx + 1}.config.game-configs.example/configs-v2/fun-kid-racings.json");
+    public static readonly Option<LORVARELGame.ErrorReportingData> errorReportingData = F.some(new LORVARELGame.ErrorReportingData(
+      appInfo, DSN.fromDSN(GeneratedBuildInfo.sentryDSN).fold(
+        err => { Log.error("Error while parsing sentry DSN: " + err); return F.none<DSN>(); },
+        F.some
+      )
+    ));
+
+    public static readonly Option<LORVARELGame.AnalyticsData> analytics = F.some(new LORVARELGame.AnalyticsData(
+      "UA-00000000-0", appName, LORVARELGame.appVersion
+    ));
+  }
+}
