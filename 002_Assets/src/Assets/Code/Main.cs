@@ -16,6 +16,7 @@ using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Data.PrefValue;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;

@@ -109,17 +109,17 @@ namespace Assets.Code.Screens
             return dialog;
         }
 
-        public IObservable<Unit> onClose
+        public com.beltelor.LORVARELLib.Reactive.IObservable<Unit> onClose
         {
             get { return closeButton.uiClick(); }
         }
 
-        public IObservable<Unit> onButton1
+        public com.beltelor.LORVARELLib.Reactive.IObservable<Unit> onButton1
         {
             get { return button1.uiClick(); }
         }
 
-        public IObservable<Unit> onButton2
+        public com.beltelor.LORVARELLib.Reactive.IObservable<Unit> onButton2
         {
             get { return button2.uiClick(); }
         }
@@ -130,7 +130,7 @@ namespace Assets.Code.Screens
         /// Each read builds a new subject with fresh subscriptions, so keep the result rather than
         /// reading it repeatedly.
         /// </summary>
-        public IObservable<Button> onButton
+        public com.beltelor.LORVARELLib.Reactive.IObservable<Button> onButton
         {
             get
             {

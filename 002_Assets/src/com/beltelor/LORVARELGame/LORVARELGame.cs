@@ -275,7 +275,7 @@ namespace com.beltelor.LORVARELGame {
       });
     }
 
-    private static void disableGameSound(IObservable<bool> disabledObs) {
+    private static void disableGameSound(com.beltelor.LORVARELLib.Reactive.IObservable<bool> disabledObs) {
       var coroutineData = F.none<Tpl<float, Coroutine>>();
       disabledObs.subscribe(disabled => {
         if (Log.isDebug)
@@ -312,7 +312,7 @@ namespace com.beltelor.LORVARELGame {
       AudioListener.volume = targetLevel;
     }
 
-    private static void disableUIInput(IObservable<Option<BlockUI>> disabledObs) {
+    private static void disableUIInput(com.beltelor.LORVARELLib.Reactive.IObservable<Option<BlockUI>> disabledObs) {
       var blockUI = UnityEngine.Object.Instantiate(
         Resources.Load<LORVARELGameBlockUI>("LORVARELGame BlockUI")
       );

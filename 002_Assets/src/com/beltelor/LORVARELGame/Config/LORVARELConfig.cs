@@ -5,7 +5,7 @@ using KidozSDK;
 using StartApp;
 using UnityEngine;
 using com.beltelor.LORVARELGame.AdNetworks;
-using com.beltelor.LORVARELGame.AdNetworks.InMobiBridge;
+using static com.beltelor.LORVARELGame.AdNetworks.InMobiBridge;
 using com.beltelor.LORVARELLib;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Configuration;

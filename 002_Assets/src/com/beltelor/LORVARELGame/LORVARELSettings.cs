@@ -1,10 +1,10 @@
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Logger.Reporting;
-using com.beltelor.LORVARELLib.Logger.Reporting.SentryAPI;
+using static com.beltelor.LORVARELLib.Logger.Reporting.SentryAPI;
 
 namespace com.beltelor.LORVARELGame {
-  public static class LORVARELSettingsSample {
+  public static class LORVARELSettings {
     public static readonly bool portrait = true;
     public static readonly bool androidUseStableLayout = false;
     public static readonly bool LORVARELGameAutoSetup = false;
@@ -13,8 +13,8 @@ namespace com.beltelor.LORVARELGame {
     public static string appVersion { get { return appInfo.bundleVersion; } }
     public static readonly int screenTimeout = -1;
     public static readonly string sentryDsn = GeneratedBuildInfo.sentryDSN;
-    public static readonly string[] configurationUrls = F.arrayFill(3,
-      idx => $"http://{idx + 1}.config.game-configs.example/configs-v2/fun-kid-racings.json");
+    public static readonly string[] configurationUrls = F.arrayFill(1,
+      idx => $"http://127.0.0.1:8765/configs-v2/fun-kid-racings.json");
     public static readonly Option<LORVARELGame.ErrorReportingData> errorReportingData = F.some(new LORVARELGame.ErrorReportingData(
       appInfo, DSN.fromDSN(GeneratedBuildInfo.sentryDSN).fold(
         err => { Log.error("Error while parsing sentry DSN: " + err); return F.none<DSN>(); },
