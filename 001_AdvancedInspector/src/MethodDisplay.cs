@@ -1,0 +1,7 @@
+namespace AdvancedInspector
+{
+	public enum MethodDisplay
+	{
+		Button
+	}
+}

@@ -1,0 +1,4 @@
+// Stand-in for Unity: Material.
+namespace UnityEngine {
+  public class Material : Object { }
+}

@@ -1,0 +1,14 @@
+// Stand-in for Unity: Screen (UnityEngine's), a fixed 1280x720 landscape screen unless set.
+namespace UnityEngine {
+  public static class Screen {
+    public static int width { get; set; } = 1280;
+    public static int height { get; set; } = 720;
+    public static bool autorotateToLandscapeLeft { get; set; }
+    public static bool autorotateToLandscapeRight { get; set; }
+    public static bool autorotateToPortrait { get; set; }
+    public static bool autorotateToPortraitUpsideDown { get; set; }
+    public static int sleepTimeout { get; set; }
+  }
+
+  public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
+}

@@ -1,0 +1,4 @@
+// Stand-in for Unity: ScriptableObject, a data object outside the scene.
+namespace UnityEngine {
+  public class ScriptableObject : Object { }
+}

@@ -1,0 +1,6 @@
+// Stand-in for Unity: SpriteRenderer.
+namespace UnityEngine {
+  public class SpriteRenderer : Renderer {
+    public Sprite sprite { get; set; }
+  }
+}
