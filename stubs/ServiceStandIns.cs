@@ -1,4 +1,4 @@
-// Stand-in plumbing for the service stand-ins (ad SDKs, licence service): runs their callbacks on the next frame.
+// Stand-in for the SDKs' own event loops: runs the service stand-ins' callbacks on the next frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,4 @@
-// Stand-in for the OpenIAB billing plug-in: billing is supported; inventories list the asked SKUs at $0.99 with nothing owned;
-// every purchase fails as cancelled by the user; restore restores nothing. Only a test's own call (testPaidSkus,
-// testQueryErrors) makes a purchase succeed or a query fail. Answers arrive on the next frame through OpenIABEventManager.
+// Stand-in for the OpenIAB billing plug-in: billing supported; inventories list the asked SKUs at $0.99, nothing owned; every purchase fails as cancelled unless a test's own call (testPaidSkus) pays it; restore restores nothing; a test may make queries fail (testQueryErrors). Answers arrive on the next frame through OpenIABEventManager.
 using System;
 using System.Collections.Generic;
 

@@ -250,14 +250,13 @@ namespace Assets.Code.Screens {
     public PlayScreen init(
       BaseCar carPrefab, CarSprites carSprites, WorldBinding world, string label
     ) {
-      // Set true before the level lookup, so FixedUpdate runs even when the lookup below fails and
+      // Set true after the level lookup, so FixedUpdate never runs when the lookup below fails and
       // returns early.
       initialized = false;
 
       this.nameSuffix = label;
       this.world = world;
       advancedMode = world.advancedMode;
-      initialized = true;
 
       levelGO = GameObject.Find("Level");
       level = levelGO != null ? levelGO.GetComponent<Level>() : null;
@@ -273,6 +272,7 @@ namespace Assets.Code.Screens {
         );
         return this;
       }
+      initialized = true;
 
       onShake = new Subject<Unit>();
       prevGoForward = false;
@@ -300,12 +300,12 @@ namespace Assets.Code.Screens {
         defaultUIParent.SetActive(customUI.keepDefaultButton);
       }
 
-      car.init();
+      car.init(true);
       startPos.SetActive(false);
       camera.transform.position = startPos.transform.position.with3(z: world.initialCameraZoom);
 
       // Both finish and lose are guarded by state, so whichever happens first decides the outcome.
-      car.finishTrigger.subscribe(_ => finish());
+      car.finishTrigger.subscribe(_ => this.finish());
       car.coinTrigger.subscribe(
         c => {
           c.gameObject.SetActive(false);

@@ -545,7 +545,7 @@ namespace com.beltelor.LORVARELGame.Config {
       adsEnabledWhen = lorvarelCfg.getSubConfig("ads.enabled-when").mapVal(cfg => {
         switch (cfg.getString("value")) {
           case "never":
-            return new AdsEnabledWhen.Never();
+            return (IAdsEnabledWhen) new AdsEnabledWhen.Never();
           case "always":
           case "if-not-purchased":
             return new AdsEnabledWhen.IfNotPurchased();

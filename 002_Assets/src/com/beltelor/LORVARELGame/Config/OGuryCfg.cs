@@ -10,7 +10,7 @@ namespace com.beltelor.LORVARELGame.Config {
 
     public override string ToString() {
       return "OGury[" +
-        $"{nameof(eulaAtInit)}: {eulaAtInit}" +
+        $"{nameof(eulaAtInit)}: {eulaAtInit}, " +
         $"{nameof(maxWaitForAdSeconds)}: {maxWaitForAdSeconds}" +
         "]";
     }

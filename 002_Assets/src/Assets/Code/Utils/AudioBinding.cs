@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.Code.Utils {
+  /** Where AudioPlayer plays its effects. */
+  [System.Serializable]
+  public class AudioBinding {
+    public AudioSource source;
+  }
+}

@@ -1,0 +1,3 @@
+namespace com.beltelor.LORVARELGame.Config {
+  public interface IAdsEnabledWhen {}
+}

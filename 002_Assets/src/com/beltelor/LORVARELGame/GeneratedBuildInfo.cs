@@ -1,0 +1,15 @@
+namespace com.beltelor.LORVARELGame {
+  /// <summary>
+  /// The build's settings, written by the build. The keys are placeholders: no store or licence
+  /// check accepts them. The Sentry DSN is well formed and points at a local port nothing listens on.
+  /// </summary>
+  public static class GeneratedBuildInfo {
+    public const string productShortName = "fun-kid-racings";
+    public const string productName = "Fun Kid Racings";
+    public const string bundleIdentifier = "com.example.funkidracings";
+    public const string bundleVersion = "1.0";
+    public const string androidPublicKey = "placeholder-android-public-key";
+    public const string aptoidePublicKey = "";
+    public const string sentryDSN = "http://0123456789abcdef:fedcba9876543210@127.0.0.1:9/1";
+  }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace com.beltelor.LORVARELLib.Net {
+  public class WWWError {
+    public readonly WWW www;
+
+    public WWWError(WWW www) { this.www = www; }
+
+    public override string ToString() => $"WWWError[url: {www.url}, error: {www.error}]";
+  }
+}

@@ -1,0 +1,5 @@
+namespace com.beltelor.LORVARELLib.Reactive {
+  public class Subject<A> : Observable<A> {
+    public void push(A a) { submit(a); }
+  }
+}
