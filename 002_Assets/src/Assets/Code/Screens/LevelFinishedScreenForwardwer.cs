@@ -9,6 +9,7 @@ namespace Assets.Code.Screens {
     public Text result;
     public Text coins;
     public Text stars;
+    public Text advanced;
     public UIClickForwarder restart;
     public UIClickForwarder next;
 
@@ -23,6 +24,10 @@ namespace Assets.Code.Screens {
       coins.text = data.coins.ToString();
       stars.text = new string('*', data.achievements);
       next.gameObject.SetActive(data.won);
+      advanced.text = advancedResult.fold("", r =>
+        $"Backflips {r.backflips} | Frontflips {r.frontflips} | Time {r.timeSec:0.0} s | Stars {r.bestStars}/{r.maxStars}" +
+        (r.perfect ? " | Perfect run" : "")
+      );
     }
   }
 }
