@@ -13,16 +13,16 @@ using Object = UnityEngine.Object;
 
 namespace Example {
   /// <summary>
-  /// Hosts the game as Unity does and plays it from commands on standard input, one a line:
-  /// frames N | click X | down X | up X | key KeyCode down|up | tilt x | touch X | leave X | collide X [speed] | show |
-  /// # comment | quit. X is an object's name, a path "A/B", "name#n" for the n-th, or a button's label.
-  /// After each command: the active screen, the texts and buttons on screen, the sounds played and the log lines.
+  /// Hosts the game as Unity does and plays it from commands on standard input, one a line: frames N | click X | down X |
+  /// up X | key KeyCode down|up | tilt x | touch X | leave X | collide X [speed] | show | # comment | quit
+  /// (X: see SceneBuilder.find). After each: the screen, texts, buttons, car, sounds played and log lines.
   /// </summary>
   public static class Program {
     static readonly List<string> log = new List<string>();
     static int played;
 
     public static void Main(string[] args) {
+      CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
       Host.reset("example.prefs");
       Application.platform = RuntimePlatform.Android;
       Host.log = log.Add;
@@ -64,15 +64,13 @@ namespace Example {
           if (k[1] == "down") Host.keyDown(key);
           else Host.keyUp(key);
           break;
-        case "tilt": Host.setAcceleration(new Vector3(float.Parse(arg, CultureInfo.InvariantCulture), 0, 0)); break;
+        case "tilt": Host.setAcceleration(new Vector3(float.Parse(arg), 0, 0)); break;
         case "touch": touch(arg, Host.triggerEnter); break;
         case "leave": touch(arg, Host.triggerExit); break;
         case "collide":
-          var cut = arg.LastIndexOf(' ');
-          var speed = 5f;
-          if (cut > 0 && float.TryParse(arg.Substring(cut + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out speed))
-            arg = arg.Substring(0, cut);
-          var other = need(arg);
+          var whole = SceneBuilder.find(arg);
+          var other = whole ?? need(arg[..arg.LastIndexOf(' ')]);
+          var speed = whole ? 5 : float.Parse(arg[(arg.LastIndexOf(' ') + 1)..]);
           var car = playerCar();
           foreach (var wheel in new[] { car.leftWheel, car.rightWheel }) {
             Host.collide(wheel.gameObject, other, new Vector2(0, speed));
@@ -84,7 +82,7 @@ namespace Example {
       }
     }
 
-    /// <summary>The car's objects and the other object both get the trigger message, as in Unity.</summary>
+    /// <summary>The car's objects and the other object get the message, as in Unity.</summary>
     static void touch(string name, Action<GameObject, GameObject> send) {
       var other = need(name);
       if (!other.GetComponent<Collider2D>()) throw new Exception(name + " has no collider");
@@ -109,8 +107,7 @@ namespace Example {
       var car = PlayScreen.instance ? PlayScreen.instance.car : null;
       if (car && car.body) {
         Vector3 at = car.body.transform.position;
-        Console.WriteLine(FormattableString.Invariant(
-          $"  car: x {at.x:F1} y {at.y:F1} speed {car.body.velocity.magnitude:F1} angle {car.body.transform.eulerAngles.z:F0}"));
+        Console.WriteLine($"  car: x {at.x:F1} y {at.y:F1} speed {car.body.velocity.magnitude:F1} angle {car.body.transform.eulerAngles.z:F0}");
       }
       if (Host.played.Count > played)
         Console.WriteLine("  sounds: " + string.Join(", ", Host.played.Skip(played).Select(c => c ? c.name : "-")));

@@ -1,10 +1,9 @@
 #!/usr/bin/env bash
-# Serves the game's configuration on 127.0.0.1:8765, runs the example (args: plain|pony|advanced|test; commands on
-# stdin), then stops the server. Player prefs go to example.prefs in the working directory.
+# Serves the configuration on 127.0.0.1:8765, runs the example (plain|pony|advanced|test; commands on stdin), stops it.
 root="$(cd "$(dirname "$0")/.." && pwd)"
 python3 -m http.server 8765 --bind 127.0.0.1 --directory "$root/002_Assets/config" >/dev/null 2>&1 &
 server=$!
-trap 'kill $server' EXIT
+trap 'kill $server 2>/dev/null' EXIT
 for _ in $(seq 50); do
   (exec 3<>/dev/tcp/127.0.0.1/8765) 2>/dev/null && break
   sleep 0.1
