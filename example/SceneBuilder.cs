@@ -60,7 +60,7 @@ namespace Example {
       label(wb.locked, "(locked)");
       label(wb.timed, "(timed)");
       label(s.levelSelect.button.locked, "(locked)");
-      main.rateUs.url = "market://details?id=com.example.funkidracings";
+      main.rateUs.url = "market://details?id=com.example.kidracing";
 
       registerLevels(main.gameData);
       Object.DontDestroyOnLoad(root);

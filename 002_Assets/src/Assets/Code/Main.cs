@@ -733,8 +733,8 @@ namespace Assets.Code {
 
       // screenChanged is applied once more when both ads and configuration are ready. The first
       // screen change may have run with no ads and the default screen lists.
-      LORVARELGame.instance.ads
-        .zip(LORVARELGame.instance.configuration)
+      LORVARELGame.instance.configuration
+        .zip(LORVARELGame.instance.ads)
         .onComplete(_ => screenChanged(sc.active.value));
      
       // A Level already in the scene means level test mode, and the start screen is not shown.

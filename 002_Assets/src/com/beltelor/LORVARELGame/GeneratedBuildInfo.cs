@@ -4,9 +4,9 @@ namespace com.beltelor.LORVARELGame {
   /// check accepts them. The Sentry DSN is well formed and points at a local port nothing listens on.
   /// </summary>
   public static class GeneratedBuildInfo {
-    public const string productShortName = "fun-kid-racings";
-    public const string productName = "Fun Kid Racings";
-    public const string bundleIdentifier = "com.example.funkidracings";
+    public const string productShortName = "kid-racing";
+    public const string productName = "Kid Racing";
+    public const string bundleIdentifier = "com.example.kidracing";
     public const string bundleVersion = "1.0";
     public const string androidPublicKey = "placeholder-android-public-key";
     public const string aptoidePublicKey = "";
