@@ -24,7 +24,6 @@ namespace Example {
     public static void Main(string[] args) {
       CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
       Host.reset("example.prefs");
-      Application.platform = RuntimePlatform.Android;
       Host.log = log.Add;
       var main = SceneBuilder.buildMenu(args.Length > 0 ? Enum.Parse<GameKind>(args[0]) : GameKind.plain);
       show(main);

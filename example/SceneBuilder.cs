@@ -25,9 +25,9 @@ namespace Example {
   /// </summary>
   public static class SceneBuilder {
     /// <summary>The sprite of every level's ground; the worlds' hit and drive sounds are keyed by it.</summary>
-    public static readonly Sprite ground = new Sprite { name = "ground" };
+    static readonly Sprite ground = new Sprite { name = "ground" };
     /// <summary>The menu scene's root, kept across level loads.</summary>
-    public static GameObject root;
+    static GameObject root;
 
     /// <summary>Builds the menu scene, registers the level scenes and activates the scene (Main.Awake runs).</summary>
     public static Main buildMenu(GameKind kind) {
@@ -74,17 +74,17 @@ namespace Example {
     }
 
     /// <summary>A builder for every level scene ("prefix n") of the worlds, and the scene "Empty".</summary>
-    public static void registerLevels(DataForGameType data) {
+    static void registerLevels(DataForGameType data) {
       foreach (var w in data.worlds)
-        for (var n = 1; n <= WorldModel.LEVEL_COUNT; n++) Host.registerScene(w.prefix + " " + n, () => buildLevel());
+        for (var n = 1; n <= WorldModel.LEVEL_COUNT; n++) Host.registerScene(w.prefix + " " + n, buildLevel);
       Host.registerScene("Empty", () => { });
     }
 
     /// <summary>"Level" with its start, finish, three coins, an achievement star, ground and water.</summary>
-    public static Level buildLevel() {
+    static void buildLevel() {
       var g = new GameObject("Level");
       g.SetActive(false);
-      var level = g.AddComponent<Level>();
+      g.AddComponent<Level>();
       node("Start Position", g).transform.localPosition = new Vector3(0, 5, 0);
       pickup("Finish", g, 100, "finish");
       for (var i = 1; i <= 3; i++) pickup("Coin " + i, g, 20 * i, "coin");
@@ -92,7 +92,6 @@ namespace Example {
       pickup("Ground", g, 0).AddComponent<SpriteRenderer>().sprite = ground;
       pickup("Water", g, 80).AddComponent<WaterSplash>();
       g.SetActive(true);
-      return level;
     }
 
     /// <summary>The screen ScreenController shows (Main's private controller), or null before Main.Start.</summary>

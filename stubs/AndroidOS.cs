@@ -4,7 +4,6 @@ public static class AndroidOS {
     SYSTEM_UI_FLAG_HIDE_NAVIGATION = 0x2, SYSTEM_UI_FLAG_LAYOUT_STABLE = 0x100, SYSTEM_UI_FLAG_IMMERSIVE_STICKY = 0x1000;
 
   public static string versionName = "1.0";
-  public static int systemUiVisibility;
 
-  public static void setSystemUiVisibility(int flags) => systemUiVisibility = flags;
+  public static void setSystemUiVisibility(int flags) {}
 }

@@ -3,13 +3,10 @@ using UnityEngine;
 
 namespace DG.Tweening {
   public class DOTweenAnimation : MonoBehaviour {
-    public float duration = 0.5f;
-    public Vector3 endValueV3 = Vector3.one;
-
     Tween _tween;
     /** Made paused on first use and kept for replays. */
     public Tween tween =>
-      _tween ?? (_tween = DOTween.To(() => 0, k => transform.localScale = endValueV3 * k, 1, duration)
+      _tween ?? (_tween = DOTween.To(() => 0, k => transform.localScale = Vector3.one * k, 1, 0.5f)
         .SetAutoKill(false).Pause());
 
     public void DORestart() {

@@ -16,7 +16,7 @@ namespace DG.Tweening {
       goTo(position + deltaTime);
       if (position < duration) return;
       playing = false;
-      if (onComplete != null) onComplete();
+      onComplete?.Invoke();
       if (autoKill) TweenRunner.remove(this);
     }
 

@@ -17,9 +17,7 @@ namespace DG.Tweening {
       if (!instance.tweens.Contains(tween)) instance.tweens.Add(tween);
     }
 
-    internal static void remove(Tween tween) {
-      if (instance) instance.tweens.Remove(tween);
-    }
+    internal static void remove(Tween tween) => instance.tweens.Remove(tween);
 
     void Update() {
       foreach (var tween in tweens.ToArray()) {

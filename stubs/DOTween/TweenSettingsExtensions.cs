@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace DG.Tweening {
   public static class TweenSettingsExtensions {
-    public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween {
+    public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween {
       t.autoKill = autoKillOnCompletion;
       return t;
     }

@@ -32,7 +32,7 @@ namespace OnePF {
   public class Purchase {
     public string Sku { get; private set; }
     /// <summary>0 = purchased.</summary>
-    public int PurchaseState { get; private set; }
+    public int PurchaseState { get; }
 
     public static Purchase CreateFromSku(string sku) => new Purchase { Sku = sku };
   }

@@ -1,11 +1,9 @@
 // Stand-in for the SuperAwesome ad SDK: an ad loads on the next frame; playing it displays nothing.
-
 namespace SuperAwesome {
   public class SAAd {}
 
   public interface SALoaderInterface {
     void didLoadAd(SAAd ad);
-    void didFailToLoadAd(int placementId);
   }
 
   public interface SAAdInterface {}

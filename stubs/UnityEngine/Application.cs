@@ -1,4 +1,4 @@
-// Stand-in for Unity: Application; run as on an Android phone unless the host or a test sets platform/isEditor.
+// Stand-in for Unity: Application; run as on an Android phone unless a test sets platform/isEditor.
 namespace UnityEngine {
   public static class Application {
     public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -9,10 +9,8 @@ namespace UnityEngine {
     public static bool isPlaying => true;
     public static int targetFrameRate { get; set; }
     public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
-    /// <summary>The URLs asked to open, in order (nothing is opened).</summary>
-    public static readonly System.Collections.Generic.List<string> openedURLs = new System.Collections.Generic.List<string>();
 
-    public static void OpenURL(string url) => openedURLs.Add(url);
+    public static void OpenURL(string url) {}
 
     internal static void log(string message, LogType type) => logMessageReceived?.Invoke(message, "", type);
   }

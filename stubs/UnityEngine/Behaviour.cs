@@ -1,17 +1,6 @@
-// Stand-in for Unity: Behaviour, a component that can be enabled or disabled.
+// Stand-in for Unity: Behaviour, a component that is enabled while its GameObject is active (nothing disables it here).
 namespace UnityEngine {
   public class Behaviour : Component {
-    bool _enabled = true;
-
-    public bool enabled {
-      get => _enabled;
-      set {
-        if (_enabled == value) return;
-        _enabled = value;
-        if (this is MonoBehaviour b && b.awoken && gameObject.activeInHierarchy) b.send(value ? "OnEnable" : "OnDisable");
-      }
-    }
-
-    public bool isActiveAndEnabled => _enabled && !destroyed && gameObject.activeInHierarchy;
+    public bool isActiveAndEnabled => !destroyed && gameObject.activeInHierarchy;
   }
 }

@@ -5,5 +5,5 @@ namespace UnityEngine {
     public int cullingMask { get; set; } = -1;
   }
 
-  public enum TransparencySortMode { Default, Perspective, Orthographic }
+  public enum TransparencySortMode { Orthographic }
 }

@@ -6,9 +6,8 @@ namespace UnityEngine {
     [field: NonSerialized] public GameObject gameObject { get; internal set; }
     public Transform transform => gameObject.transform;
     public override string name { get => gameObject.name; set => gameObject.name = value; }
-    public Camera camera => GetComponent<Camera>();
 
-    public bool CompareTag(string tag) => gameObject.CompareTag(tag);
+    public bool CompareTag(string tag) => gameObject.tag == tag;
     public T GetComponent<T>() => gameObject.GetComponent<T>();
     public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);

@@ -46,8 +46,6 @@ namespace UnityEngine {
       foreach (var t in transform.children.ToArray()) if (t.gameObject.activeSelf) t.gameObject.activated(on);
     }
 
-    public bool CompareTag(string tag) => this.tag == tag;
-
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
     public Component AddComponent(Type type) {

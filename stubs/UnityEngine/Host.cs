@@ -1,4 +1,4 @@
-// Stand-in for Unity: the engine's host side, which a program or test drives: player loop, input, contacts, scenes, resources.
+// Stand-in for Unity: the engine's host side, which a program or test drives: player loop, input, contacts, scenes, prefabs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,28 +12,26 @@ namespace UnityStandIn {
   /// <summary>
   /// Build a scene (or prefab) with its root inactive, wire the fields, then activate it: Awake and OnEnable run on
   /// activation, as when Unity loads a scene. Prefabs are built under <see cref="prefab"/>, outside the scene.
-  /// Application.platform/isEditor, Debug.isDebugBuild, PlayerPrefs.path and Screen.width/height are set directly.
+  /// Application.platform/isEditor and Debug.isDebugBuild are set directly.
   /// </summary>
   public static class Host {
     /// <summary>Real (unscaled) seconds a frame takes.</summary>
-    public static float frameSeconds = 1f / 60;
+    public const float frameSeconds = 1f / 60;
     /// <summary>Receives every Debug.Log* line; writes to the console unless replaced.</summary>
     public static Action<string> log = Console.WriteLine;
     /// <summary>Every clip an AudioSource played, in order.</summary>
     public static readonly List<AudioClip> played = new List<AudioClip>();
     internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-    internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
     internal static readonly List<(Object o, float at)> doomed = new List<(Object, float)>();
     internal static string nextScene;
     static float fixedTime;
 
-    /// <summary>Destroys everything and starts again from time 0, with no scenes, resources, input, or played clips.</summary>
-    public static void reset(string prefsPath = "player.prefs") {
+    /// <summary>Destroys everything and starts again from time 0, with no scenes, input or played clips.</summary>
+    public static void reset(string prefsPath) {
       foreach (var g in GameObject.all.ToArray()) if (g.transform.parent is null) g.destroy();
       GameObject.all.Clear();
       Coroutine.running.Clear();
       scenes.Clear();
-      resources.Clear();
       doomed.Clear();
       played.Clear();
       nextScene = null;
@@ -41,7 +39,6 @@ namespace UnityStandIn {
       Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = fixedTime = 0;
       Time.frameCount = 0;
       Time.timeScale = 1;
-      Time.fixedDeltaTime = 0.02f;
       Input.held.Clear();
       Input.down.Clear();
       Input.up.Clear();
@@ -100,16 +97,13 @@ namespace UnityStandIn {
     static void loadScene() {
       var name = nextScene;
       nextScene = null;
-      foreach (var g in GameObject.all.ToArray()) if (g.transform.parent is null && !g.keep && !g.asset) g.destroy();
+      foreach (var g in SceneManager.active.GetRootGameObjects()) g.destroy();
       SceneManager.active = new Scene(name);
       if (scenes.TryGetValue(name, out var build)) build();
     }
 
     /// <summary>What SceneManager.LoadScene(name) builds; a name with no builder loads an empty scene.</summary>
     public static void registerScene(string name, Action build) => scenes[name] = build;
-
-    /// <summary>What Resources.Load(name) gives (a prefab GameObject serves Load of any of its components).</summary>
-    public static void registerResource(string name, Object o) => resources[name] = o;
 
     /// <summary>A new prefab root: outside the scene, it gets no messages; Instantiate puts clones in the scene.</summary>
     public static GameObject prefab(string name) => new GameObject(name) { asset = true };
@@ -141,15 +135,10 @@ namespace UnityStandIn {
       });
 
     public static void triggerEnter(GameObject target, GameObject other) => send(target, "OnTriggerEnter2D", other.GetComponent<Collider2D>());
-    public static void triggerStay(GameObject target, GameObject other) => send(target, "OnTriggerStay2D", other.GetComponent<Collider2D>());
     public static void triggerExit(GameObject target, GameObject other) => send(target, "OnTriggerExit2D", other.GetComponent<Collider2D>());
 
-    public static void applicationPause(bool paused) {
-      foreach (var b in Object.FindObjectsOfType<MonoBehaviour>()) b.send("OnApplicationPause", paused);
-    }
-
     /// <summary>Sends a message to every script of an active target, enabled or not (as Unity sends contacts).</summary>
-    public static void send(GameObject target, string message, object arg) {
+    static void send(GameObject target, string message, object arg) {
       if (target.activeInHierarchy) foreach (var b in target.GetComponents<MonoBehaviour>()) b.send(message, arg);
     }
   }

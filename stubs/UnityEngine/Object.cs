@@ -11,8 +11,7 @@ namespace UnityEngine {
     static int lastId;
     [NonSerialized] readonly int id = ++lastId;
     [NonSerialized] internal bool destroyed;
-    string _name;
-    public virtual string name { get => _name; set => _name = value; }
+    public virtual string name { get; set; }
 
     public int GetInstanceID() => id;
 

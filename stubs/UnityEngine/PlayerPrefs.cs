@@ -1,13 +1,12 @@
 // Stand-in for Unity: PlayerPrefs, kept in a JSON file (path) that is written on every change.
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
 namespace UnityEngine {
   public static class PlayerPrefs {
-    /// <summary>The file; set by the host or a test (UnityStandIn.Host.reset), read again when it changes.</summary>
-    public static string path = "player.prefs";
+    /// <summary>The file; set by UnityStandIn.Host.reset, read again when it changes.</summary>
+    internal static string path;
     static string loadedPath;
     static Dictionary<string, string> values;
 
@@ -21,7 +20,7 @@ namespace UnityEngine {
       }
     }
 
-    // Values are stored with a type letter in front: s, i or f.
+    // Values are stored with a type letter in front: s or i.
     static string get(string key, char type) => all.TryGetValue(key, out var v) && v[0] == type ? v.Substring(1) : null;
 
     static void set(string key, char type, string value) {
@@ -33,14 +32,7 @@ namespace UnityEngine {
     public static void SetString(string key, string value) => set(key, 's', value);
     public static int GetInt(string key, int defaultValue = 0) => get(key, 'i') is string s ? int.Parse(s) : defaultValue;
     public static void SetInt(string key, int value) => set(key, 'i', value.ToString());
-    public static float GetFloat(string key, float defaultValue = 0) => get(key, 'f') is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-    public static void SetFloat(string key, float value) => set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
     public static bool HasKey(string key) => all.ContainsKey(key);
-
-    public static void DeleteKey(string key) {
-      all.Remove(key);
-      Save();
-    }
 
     public static void Save() => File.WriteAllText(path, JsonSerializer.Serialize(all));
   }

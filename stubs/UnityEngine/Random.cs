@@ -11,7 +11,7 @@ namespace UnityEngine {
 
     public static Vector3 onUnitSphere {
       get {
-        float z = Range(-1, 1), a = Range(0, 2 * (float)Math.PI), r = (float)Math.Sqrt(1 - z * z);
+        float z = Range(-1, 1), a = Range(0, 2 * Mathf.PI), r = (float)Math.Sqrt(1 - z * z);
         return new Vector3(r * (float)Math.Cos(a), r * (float)Math.Sin(a), z);
       }
     }

@@ -6,9 +6,7 @@ namespace UnityEngine {
     public Vector2 velocity { get; set; }
     public float angularVelocity { get; set; }
     public Vector2 centerOfMass { get; set; }
-    public bool isKinematic { get; set; }
-    public float mass { get; set; } = 1;
-    public float gravityScale { get; set; } = 1;
+    public bool isKinematic { get; }
     public CollisionDetectionMode2D collisionDetectionMode { get; set; }
     public RigidbodyInterpolation2D interpolation { get; set; }
     float _rotation;
@@ -25,10 +23,10 @@ namespace UnityEngine {
     }
 
     public void MoveRotation(float angle) => rotation = angle;
-    public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) => this.force += force;
-    public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) => this.torque += torque;
+    public void AddForce(Vector2 force) => this.force += force;
+    public void AddTorque(float torque, ForceMode2D mode) => this.torque += torque;
 
-    public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) {
+    public void AddForceAtPosition(Vector2 force, Vector2 position) {
       var r = position - (Vector2)transform.position - centerOfMass;
       this.force += force;
       torque += r.x * force.y - r.y * force.x;
@@ -36,10 +34,8 @@ namespace UnityEngine {
 
     /// <summary>Physics step, part one: new velocities and position (all bodies first, so moving a parent does not carry a child twice).</summary>
     internal void integrate(float dt) {
-      if (!isKinematic) {
-        velocity += (Physics2D.gravity * gravityScale + force * (1 / mass)) * dt;
-        angularVelocity += torque / mass * Mathf.Rad2Deg * dt;
-      }
+      velocity += (Physics2D.gravity + force) * dt;
+      angularVelocity += torque * Mathf.Rad2Deg * dt;
       force = Vector2.zero;
       torque = 0;
       next = (Vector2)transform.position + velocity * dt;
@@ -52,6 +48,6 @@ namespace UnityEngine {
   }
 
   public enum ForceMode2D { Force }
-  public enum CollisionDetectionMode2D { Discrete, Continuous }
-  public enum RigidbodyInterpolation2D { None, Interpolate }
+  public enum CollisionDetectionMode2D { Continuous }
+  public enum RigidbodyInterpolation2D { Interpolate }
 }

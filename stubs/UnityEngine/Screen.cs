@@ -1,8 +1,8 @@
-// Stand-in for Unity: Screen (UnityEngine's), a fixed 1280x720 landscape screen unless set.
+// Stand-in for Unity: Screen (UnityEngine's), a fixed 1280x720 landscape screen.
 namespace UnityEngine {
   public static class Screen {
-    public static int width { get; set; } = 1280;
-    public static int height { get; set; } = 720;
+    public static int width => 1280;
+    public static int height => 720;
     public static bool autorotateToLandscapeLeft { get; set; }
     public static bool autorotateToLandscapeRight { get; set; }
     public static bool autorotateToPortrait { get; set; }

@@ -5,7 +5,7 @@ namespace UnityEngine {
     public static float deltaTime { get; internal set; }
     public static float unscaledDeltaTime { get; internal set; }
     public static float realtimeSinceStartup { get; internal set; }
-    public static float fixedDeltaTime { get; set; } = 0.02f;
+    public static float fixedDeltaTime => 0.02f;
     public static float timeScale { get; set; } = 1;
     public static int frameCount { get; internal set; }
   }

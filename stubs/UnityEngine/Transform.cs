@@ -1,21 +1,17 @@
 // Stand-in for Unity: Transform, position/rotation/scale in the scene tree (rotation worked out about z only, as in 2D).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-  public class Transform : Component, IEnumerable {
+  public class Transform : Component {
     [NonSerialized] Transform _parent;
     [NonSerialized] internal List<Transform> children = new List<Transform>();
     Vector3 euler;
     public Vector3 localPosition { get; set; }
     public Vector3 localScale { get; set; } = Vector3.one;
 
-    public Transform parent { get => _parent; set => SetParent(value); }
+    public Transform parent => _parent;
     internal Transform root => _parent is null ? this : _parent.root;
-    public int childCount => children.Count;
-    public Transform GetChild(int i) => children[i];
-    public IEnumerator GetEnumerator() => children.GetEnumerator();
 
     float angle => (_parent is null ? 0 : _parent.angle) + euler.z;
     Vector3 lossyScale => _parent is null ? localScale : mul(_parent.lossyScale, localScale);
@@ -42,7 +38,7 @@ namespace UnityEngine {
       if (worldPositionStays) {
         position = pos;
         eulerAngles = e;
-        localScale = p is null ? s : new Vector3(s.x / p.lossyScale.x, s.y / p.lossyScale.y, s.z / p.lossyScale.z);
+        localScale = new Vector3(s.x / p.lossyScale.x, s.y / p.lossyScale.y, s.z / p.lossyScale.z);
       }
       if (was != gameObject.activeInHierarchy) gameObject.activated(!was);
     }

@@ -31,8 +31,8 @@ namespace UnityEngine {
       }
       foreach (var h in headers)
         if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value)) {
-          request.Content?.Headers.Remove(h.Key);
-          request.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
+          request.Content.Headers.Remove(h.Key);
+          request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
         }
       Task.Run(async () => {
         try {

@@ -70,13 +70,6 @@ namespace Assets.Code {
       unlockedAll.subscribe(_ => refresh());
     }
 
-    private static T clone<T>(T template, GameObject grid) where T : Component {
-      var c = Instantiate(template);
-      c.transform.SetParent(grid.transform, false);
-      c.gameObject.SetActive(true);
-      return c;
-    }
-
     private string equippedKey(int tabIndex) {
       return "pony-equipped-" + tabs[tabIndex].name;
     }

@@ -16,6 +16,13 @@ namespace Assets.Code {
 
     protected virtual void init() {}
 
+    protected static T clone<T>(T template, GameObject grid) where T : Component {
+      var c = Instantiate(template);
+      c.transform.SetParent(grid.transform, false);
+      c.gameObject.SetActive(true);
+      return c;
+    }
+
     protected virtual string screenName { get { return GetType().Name; } }
 
     public string baseScreenName { get { return screenName; } }

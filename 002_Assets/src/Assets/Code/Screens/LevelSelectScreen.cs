@@ -21,10 +21,8 @@ namespace Assets.Code.Screens {
       // The first button is the template.
       button.gameObject.SetActive(false);
       for (var level = 1; level <= WorldModel.LEVEL_COUNT; level++) {
-        var b = Instantiate(button);
+        var b = clone(button, grid);
         b.name = "Level " + level;
-        b.transform.SetParent(grid.transform, false);
-        b.gameObject.SetActive(true);
         var number = level;
         b.gameObject.uiClick().subscribe(_ => _levelClick.push(number));
         buttons.Add(b);

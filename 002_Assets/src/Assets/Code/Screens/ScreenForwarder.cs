@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Code.Models;
-using UnityEngine;
 
 namespace Assets.Code.Screens {
   /// <summary>

@@ -20,9 +20,7 @@ namespace Assets.Code.Screens {
       // The first button is the template.
       button.gameObject.SetActive(false);
       foreach (var world in worlds) {
-        var b = Instantiate(button);
-        b.transform.SetParent(grid.transform, false);
-        b.gameObject.SetActive(true);
+        var b = clone(button, grid);
         b.init(world);
         b.gameObject.uiClick().subscribe(_ => _worldClick.push(world));
         buttons.Add(b);

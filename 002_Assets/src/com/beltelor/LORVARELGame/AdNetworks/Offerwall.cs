@@ -10,10 +10,5 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
 
     public readonly AdNetwork network;
     public readonly Either<Act, ISdkButton> fns;
-
-    public Offerwall(AdNetwork network, Either<Act, ISdkButton> fns) {
-      this.network = network;
-      this.fns = fns;
-    }
   }
 }

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Linq;
 using com.beltelor.LORVARELGame.AdNetworks;
 
 namespace com.beltelor.LORVARELGame.Config {
@@ -26,7 +25,7 @@ namespace com.beltelor.LORVARELGame.Config {
     }
 
     public override string ToString() =>
-      $"{nameof(OfferwallsCfg)}[{string.Join(", ", entries.Select(e => e.ToString()))}, " +
+      $"{nameof(OfferwallsCfg)}[{string.Join(", ", entries)}, " +
       $"{nameof(disableForNoAds)}: {disableForNoAds}]";
   }
 }

@@ -31,7 +31,5 @@ namespace com.beltelor.LORVARELLib.Functional {
 
     public Either<C, B> mapLeft<C>(Fn<A, C> f) =>
       isRight ? Either<C, B>.Right(right) : Either<C, B>.Left(f(left));
-
-    public override string ToString() => isRight ? $"Right({right})" : $"Left({left})";
   }
 }

@@ -1,5 +1,3 @@
 namespace com.beltelor.LORVARELLib.Functional {
-  public struct Unit {
-    public override string ToString() => "Unit";
-  }
+  public struct Unit {}
 }

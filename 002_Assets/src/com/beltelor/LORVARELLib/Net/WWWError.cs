@@ -5,7 +5,5 @@ namespace com.beltelor.LORVARELLib.Net {
     public readonly WWW www;
 
     public WWWError(WWW www) { this.www = www; }
-
-    public override string ToString() => $"WWWError[url: {www.url}, error: {www.error}]";
   }
 }
