@@ -100,12 +100,14 @@ namespace Example {
 
     /// <summary>
     /// The object with that name or at the end of that path ("A/B"), active and clickable ones first, inactive
-    /// included; else the clickable object holding an active Text that shows that text.
+    /// included (but for objects kept across loads, as the debug console, which count when active); else the
+    /// clickable object holding an active Text that shows that text.
     /// </summary>
     public static GameObject find(string name) {
       var path = name.Split('/');
       var all = SceneManager.GetActiveScene().GetRootGameObjects().Append(root)
-        .SelectMany(g => g.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject)
+        .SelectMany(g => g.GetComponentsInChildren<Transform>(true)).Concat(Object.FindObjectsOfType<Transform>())
+        .Select(t => t.gameObject)
         .OrderBy(g => !g.activeInHierarchy).ThenBy(g => !clickable(g)).ToList();
       var found = all.FirstOrDefault(g => at(g.transform, path, path.Length - 1));
       if (found) return found;
@@ -147,6 +149,7 @@ namespace Example {
         d.worlds[0].customCar.customGameUIPrefab = advancedUI();
         d.worlds[1].customCar = boat();
       }
+      if (kind == GameKind.one) d.worlds = d.worlds.Take(1).ToArray();
       return d;
     }
 

@@ -10,7 +10,7 @@ namespace UnityEngine {
     public static int targetFrameRate { get; set; }
     public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
 
-    public static void OpenURL(string url) {}
+    public static void OpenURL(string url) => UnityStandIn.Host.log("OpenURL " + url);
 
     internal static void log(string message, LogType type) => logMessageReceived?.Invoke(message, "", type);
   }

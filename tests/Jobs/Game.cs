@@ -27,7 +27,7 @@ using Object = UnityEngine.Object;
 namespace Tests.Jobs {
   /// <summary>
   /// One launch of the game as the example hosts it: a fresh stand-in world and player prefs, the shipped
-  /// configuration (edited in memory) and analytics served on 127.0.0.1, the menu scene of SceneBuilder.
+  /// configuration (edited in memory), geocoding and analytics served on 127.0.0.1, the menu scene of SceneBuilder.
   /// </summary>
   sealed class Game : IDisposable {
     /// <summary>The configuration file the game's settings point at, as run.sh serves it.</summary>
@@ -44,7 +44,8 @@ namespace Tests.Jobs {
     readonly string config;
 
     /// <param name="menu">false: no scene, the test sets up the framework itself.</param>
-    public Game(GameKind kind = GameKind.plain, Action<JsonNode> edit = null, string prefs = null, bool menu = true) {
+    /// <param name="geocoded">false: the geocoding setting points where nothing listens.</param>
+    public Game(GameKind kind = GameKind.plain, Action<JsonNode> edit = null, string prefs = null, bool menu = true, bool geocoded = true) {
       this.kind = kind;
       this.edit = edit;
       this.prefs = prefs ?? Path.GetTempFileName();
@@ -61,6 +62,7 @@ namespace Tests.Jobs {
       Task.Run(serve);
       reset(this.prefs);
       LORVARELSettings.configurationUrls[0] = url + "config";
+      LORVARELSettings.geocodingUrls[0] = geocoded ? url + "geo/csv" : "http://127.0.0.1:9/geo/csv";
       ClientImpl.collectUrl = url + "collect";
       if (menu) main = SceneBuilder.buildMenu(kind);
     }
@@ -110,7 +112,8 @@ namespace Tests.Jobs {
         try { c = await http.GetContextAsync(); } catch { return; }
         var body = new StreamReader(c.Request.InputStream).ReadToEnd();
         lock (hits) hits.Add(c.Request.Url.PathAndQuery + " " + WebUtility.UrlDecode(body));
-        var bytes = Encoding.UTF8.GetBytes(c.Request.Url.AbsolutePath == "/config" ? config : "");
+        var path = c.Request.Url.AbsolutePath;
+        var bytes = Encoding.UTF8.GetBytes(path == "/config" ? config : path == "/geo/csv" ? c.Request.RemoteEndPoint.Address + ",,,,,," : "");
         c.Response.ContentType = "application/json";
         c.Response.OutputStream.Write(bytes);
         c.Response.Close();

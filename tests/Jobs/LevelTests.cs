@@ -202,8 +202,7 @@ namespace Tests.Jobs {
 
     [Fact]
     public void Job30_ParentalGateDuringPlay() {
-      using var g = new Game();
-      g.main.gameData.worlds = g.main.gameData.worlds.Take(2).ToArray();
+      using var g = new Game(GameKind.one);
       g.start().toLevel();
       g.click("Main/noAds");
       Assert.Equal("ParentalGateScreen", g.screen);

@@ -17,19 +17,18 @@ namespace Tests.Jobs {
       Assert.Equal("StartScreen", g.screen);
       g.start();
       lock (g.hits) Assert.Contains(g.hits, h => h.StartsWith($"/config?game={GeneratedBuildInfo.productShortName}&platform=android&"));
-      Assert.True(g.logged("Ad networks started: SupersonicVideo, Supersonic, Vungle, UnityAds, SuperAwesomeVideo"));
+      Assert.True(g.logged("Ad networks started: SupersonicVideo, Supersonic, Vungle, UnityAds, WapStart, WapStart2, SuperAwesomeVideo"));
     }
 
     [Theory]
-    [InlineData(GameKind.plain, 3, "WorldSelectScreen")]
-    [InlineData(GameKind.plain, 1, "Car Select")]
-    [InlineData(GameKind.pony, 3, "PonyCustomizeScreen")]
-    public void Job03_StartButton(GameKind kind, int worlds, string next) {
+    [InlineData(GameKind.plain, "WorldSelectScreen")]
+    [InlineData(GameKind.one, "Car Select")]
+    [InlineData(GameKind.pony, "PonyCustomizeScreen")]
+    public void Job03_StartButton(GameKind kind, string next) {
       using var g = new Game(kind);
-      g.main.gameData.worlds = g.main.gameData.worlds.Take(worlds).ToArray();
       g.start().click("start");
       Assert.Equal(next, g.screen);
-      if (worlds == 3 && kind == GameKind.plain) Assert.True(g.shown("Desert") && g.shown("Forest") && g.shown("Snow"));
+      if (kind == GameKind.plain) Assert.True(g.shown("Desert") && g.shown("Forest") && g.shown("Snow"));
     }
 
     [Fact]
@@ -135,6 +134,22 @@ namespace Tests.Jobs {
       escape(g);
       Assert.Null(g.dialog);
       Assert.Equal("StartScreen", g.screen);
+    }
+
+    [Fact]
+    public void Job33_RateTheGame() {
+      using var g = new Game();
+      g.start().click("start/rate");
+      Assert.True(g.shown("rateUs/panel"));
+      g.click("rateUs/close");
+      Assert.True(g.shown("rateUs/open") && !g.shown("rateUs/panel"));
+      g.clickAll("rateUs/open", "rateUs/rate");
+      Assert.True(g.logged("OpenURL market://details?id=com.example.kidracing"));
+      Assert.False(g.shown("rateUs"));
+      using var again = g.restart();
+      again.start().toLevel();
+      again.win();
+      Assert.False(again.shown("rateUs"));
     }
   }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using com.beltelor.LORVARELGame;
 using com.beltelor.LORVARELLib.ABTest;
-using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Logger.Reporting;
@@ -25,6 +24,22 @@ namespace Tests.Jobs {
       g.frames(2);
       Assert.Equal(ads, g.logged("Ad networks started"));
       Assert.Equal(ads, g.shown("watchAds"));
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void Job18_BannerOnConfiguredScreensOnly(bool worldSelectListed) {
+      using var g = new Game(edit: c => {
+        if (worldSelectListed) c["game"]["show-banner-screens"] = JsonNode.Parse("[\"WorldSelectScreen\"]");
+      });
+      g.start().log.Clear();
+      g.click("start");
+      Assert.Equal(worldSelectListed, g.logged("banner 320x50 shown for 127.0.0.1"));
+      g.log.Clear();
+      g.click("Desert");
+      Assert.Equal(!worldSelectListed, g.logged("banner 320x50 shown for 127.0.0.1"));
+      Assert.Equal(worldSelectListed, g.logged("banner hidden"));
     }
 
     [Fact]
@@ -54,7 +69,7 @@ namespace Tests.Jobs {
 
     [Fact]
     public void Job19_RemoteConfiguration() {
-      using var g = new Game(edit: c => {
+      using var g = new Game(geocoded: false, edit: c => {
         c["tlpgame"]["ads"]["vungle"]["app-id"] = "vungle-test";
         c["game"]["show-no-ads-screens"] = JsonNode.Parse("[\"StartScreen\"]");
         c["game"]["play-button-pos-new"]["right"] = 0.2;
@@ -160,15 +175,21 @@ namespace Tests.Jobs {
     public void Job29_DebugConsole() {
       using var g = new Game();
       g.start();
-      var console = DConsole.instance;
-      Assert.Contains("Vungle/Show Incentivized", console.commands);
-      Assert.Equal("1.0", console.run("LORVARELGame/App Version"));
-      console.run("LORVARELGame/ui input=False");
+      void backQuote() {
+        Host.keyDown(KeyCode.BackQuote);
+        g.frames(1);
+        Host.keyUp(KeyCode.BackQuote);
+      }
+      backQuote();
+      Assert.Contains("LORVARELGame/Analytics ID", g.lines.Last(l => l.Contains("DConsole commands:\n")));
+      g.click("LORVARELGame/App Version");
+      Assert.True(g.logged("LORVARELGame/App Version: 1.0"));
+      g.click("LORVARELGame/ui input=False");
       Assert.True(g.logged("Disable UI Input change: disabled=Some"));
-      Host.keyDown(KeyCode.BackQuote);
+      Assert.True(g.shown("Vungle/Show Incentivized"));
+      backQuote();
       g.frames(1);
-      Assert.True(g.logged("DConsole commands:\n"));
-      Assert.Contains("LORVARELGame/Analytics ID", g.lines.Last(l => l.Contains("DConsole commands:")));
+      Assert.False(g.shown("Vungle/Show Incentivized"));
     }
   }
 }

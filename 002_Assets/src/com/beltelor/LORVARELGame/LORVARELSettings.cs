@@ -15,6 +15,8 @@ namespace com.beltelor.LORVARELGame {
     public static readonly string sentryDsn = GeneratedBuildInfo.sentryDSN;
     public static readonly string[] configurationUrls = F.arrayFill(1,
       idx => $"http://127.0.0.1:8765/configs-v2/fun-kid-racings.json");
+    public static readonly string[] geocodingUrls = F.arrayFill(1,
+      idx => "http://127.0.0.1:8765/geo/csv");
     public static readonly Option<LORVARELGame.ErrorReportingData> errorReportingData = F.some(new LORVARELGame.ErrorReportingData(
       appInfo, DSN.fromDSN(GeneratedBuildInfo.sentryDSN).fold(
         err => { Log.error("Error while parsing sentry DSN: " + err); return F.none<DSN>(); },

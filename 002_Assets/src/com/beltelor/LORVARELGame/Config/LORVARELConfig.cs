@@ -86,11 +86,9 @@ namespace com.beltelor.LORVARELGame.Config {
     #endregion
 
     /// <summary>
-    /// Yields three URLs, where index 0 gives the host starting with "1." and index 2 the host
-    /// starting with "3.".
+    /// The geocoding service URLs, set in LORVARELSettings beside the configuration URLs.
     /// </summary>
-    static readonly string[] geocodingUrls =
-      F.arrayFill(3, idx => "http://" + (idx + 1) + ".geo.config-service.example/csv");
+    static readonly string[] geocodingUrls = LORVARELSettings.geocodingUrls;
 
     public static Future<Either<GeocodingError, GeocodeResult>> geocode(string geocodingUrl, float geocodingTimeout) {
       var wwwF = ASync.wwwFuture(new WWW(geocodingUrl));

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
 using com.beltelor.LORVARELLib.Logger;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace com.beltelor.LORVARELLib.Components.DebugConsole {
   /// <summary>Named debug commands ("registrar/name") that can be listed and run.</summary>
@@ -34,7 +37,10 @@ namespace com.beltelor.LORVARELLib.Components.DebugConsole {
       }
     }
 
-    /// <summary>Pressing ` logs the command list.</summary>
+    /// <summary>
+    /// Pressing ` opens the console: it logs the command list and shows a button per command under the "DConsole"
+    /// object; pressing it again closes the console.
+    /// </summary>
     public static void registerDebugSequence() {
       var go = new GameObject("DConsole");
       Object.DontDestroyOnLoad(go);
@@ -42,10 +48,31 @@ namespace com.beltelor.LORVARELLib.Components.DebugConsole {
     }
 
     class Sequence : MonoBehaviour {
+      GameObject[] buttons = new GameObject[0];
+
       void Update() {
-        if (Input.GetKeyDown(KeyCode.BackQuote))
-          Log.info("DConsole commands:\n" + string.Join("\n", instance.commands));
+        if (!Input.GetKeyDown(KeyCode.BackQuote)) return;
+        if (buttons.Length > 0) {
+          foreach (var b in buttons) Destroy(b);
+          buttons = new GameObject[0];
+          return;
+        }
+        Log.info("DConsole commands:\n" + string.Join("\n", instance.commands));
+        buttons = instance.commands.Select(command => {
+          var go = new GameObject(command);
+          go.transform.SetParent(transform, false);
+          go.AddComponent<Text>().text = command;
+          go.AddComponent<Button>().command = command;
+          return go;
+        }).ToArray();
       }
+    }
+
+    /// <summary>Runs its command when clicked and logs the result.</summary>
+    class Button : MonoBehaviour, IPointerClickHandler {
+      public string command;
+
+      public void OnPointerClick(PointerEventData eventData) => Log.info($"{command}: {instance.run(command)}");
     }
   }
 }
