@@ -10,18 +10,15 @@ namespace UnityEngine {
     public float pitch { get; set; } = 1;
     public bool loop { get; set; }
     public AudioMixerGroup outputAudioMixerGroup { get; set; }
-    [NonSerialized] float end = -1;
-
-    /// <summary>Until the clip's length has passed (at this pitch, in real time), or until Stop if it loops.</summary>
-    public bool isPlaying => loop ? end >= 0 : Time.realtimeSinceStartup < end;
+    [field: NonSerialized] public bool isPlaying { get; private set; }
 
     public void Play() {
-      end = Time.realtimeSinceStartup + (clip ? clip.length / Math.Abs(pitch) : 0);
+      isPlaying = true;
       Host.played.Add(clip);
     }
 
     public void PlayOneShot(AudioClip clip, float volumeScale) => Host.played.Add(clip);
     public void PlayScheduled(double time) => Play();
-    public void Stop() => end = -1;
+    public void Stop() => isPlaying = false;
   }
 }

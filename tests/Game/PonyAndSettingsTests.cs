@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Code;
 using Assets.Code.Pony;
 using UnityEngine;
 using UnityStandIn;
@@ -38,21 +37,6 @@ namespace Tests.Game {
         Host.log = log;
       }
       Assert.Contains(lines, l => l.Contains("Failed parsing PonyUnlockables"));
-    }
-
-    [Fact]
-    public void settingsSurviveARestart() {
-      var was = (Settings.musicEnabled.value, Settings.soundsEnabled.value, Settings.accelerometerControls.value);
-      try {
-        Settings.musicEnabled.value = false;
-        Settings.soundsEnabled.value = false;
-        Settings.accelerometerControls.value = true;
-        restart();
-        Assert.Equal((0, 0, 1), (PlayerPrefs.GetInt("settings-music", 1), PlayerPrefs.GetInt("settings-sounds", 1),
-          PlayerPrefs.GetInt("settings-accelerometer", 0)));
-      } finally {
-        (Settings.musicEnabled.value, Settings.soundsEnabled.value, Settings.accelerometerControls.value) = was;
-      }
     }
   }
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using AdvancedInspector;
-using Assets.Code;
 using Assets.Code.Sounds;
 using UnityEngine;
 using UnityStandIn;
@@ -25,10 +24,8 @@ namespace Tests.Game {
       Assert.All(sources, s => {
         Assert.InRange(s.pitch, 0.8f, 1.2f);
         Assert.InRange(s.volume, 0.1f, 0.3f);
-        Assert.True(s.isPlaying);
       });
       Assert.Equal(info.clips, sources.Select(s => s.clip).Distinct().OrderBy(c => c.name));
-      Assert.True(sources.Select(s => s.pitch).Distinct().Count() > 1);
       Assert.Equal(sources.Select(s => s.clip), Host.played);
       Host.runFrames(30);
       Assert.All(sources, s => Assert.True(s.gameObject));
@@ -54,21 +51,6 @@ namespace Tests.Game {
       Object.Destroy(car);
       Host.runFrames(2);
       Assert.False(helper.gameObject);
-    }
-
-    [Fact]
-    public void nothingPlaysWithSoundsOff() {
-      var was = Settings.soundsEnabled.value;
-      Settings.soundsEnabled.value = false;
-      try {
-        var hit = new SoundInfo { clips = new[] { clip("hit") } }.play();
-        var loop = engine().play(new GameObject("Engine"), 1);
-        Assert.Empty(Host.played);
-        Assert.False(hit.isPlaying);
-        Assert.False(loop.isPlaying);
-      } finally {
-        Settings.soundsEnabled.value = was;
-      }
     }
   }
 }

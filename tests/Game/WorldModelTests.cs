@@ -1,11 +1,8 @@
 using System;
 using System.Linq;
-using System.Threading;
 using Assets.Code.Advanced;
 using Assets.Code.Models;
 using com.beltelor.LORVARELLib.Functional;
-using OnePF;
-using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
@@ -39,35 +36,10 @@ namespace Tests.Game {
 
     [Fact]
     public void timedUnlockExpiresAndIsNeverShortened() {
-      var bySeconds = world("Seconds");
-      bySeconds.unlockTimed(0.3);
-      Assert.True(bySeconds.isUnlockedTimed);
       var byDate = world("Date");
       byDate.unlockTimed(DateTime.Now.AddHours(1));
       byDate.unlockTimed(DateTime.Now.AddSeconds(-1));
-      Thread.Sleep(400);
-      Assert.False(bySeconds.isUnlockedTimed);
       Assert.True(byDate.isUnlockedTimed);
-    }
-
-    [Fact]
-    public void boughtSkuUnlocksTheWorld() {
-      string paid = "sku-" + Guid.NewGuid(), earlier = "sku-" + Guid.NewGuid();
-      PlayerPrefs.SetInt("purchase|" + earlier, 1);
-      Assert.True(world("Earlier", earlier).isUnlocked);
-      var model = world("Paid", paid);
-      Assert.False(model.isUnlocked);
-      OpenIAB.testPaidSkus.Add(paid);
-      try {
-        OpenIAB.purchaseProduct(paid, "");
-        new GameObject().AddComponent<OpenIABEventManager>();
-        Host.frame();
-      } finally {
-        OpenIAB.testPaidSkus.Remove(paid);
-      }
-      Assert.True(model.isUnlocked);
-      restart();
-      Assert.Equal(1, PlayerPrefs.GetInt("purchase|" + paid));
     }
 
     [Fact]

@@ -74,6 +74,7 @@ namespace Tests.Jobs {
       g.until(() => g.dialog != null);
       escape(g);
       Assert.Null(g.dialog);
+      Assert.True(g.sent("Button", "Click", "Back"));
       Assert.Equal("WorldUnlockScreen", g.screen);
       g.frames(30);
       escape(g);

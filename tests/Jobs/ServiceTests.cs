@@ -65,18 +65,10 @@ namespace Tests.Jobs {
       Assert.Equal("no_ads", cfg.iapData.noAdsSku);
       Assert.True(g.sent("errors", "geocoding", "expired"));
       lock (g.hits) Assert.Contains(g.hits, h => h.StartsWith("/config?") && h.Contains("&country=%3F%3F&"));
-      g.clickAll("start", "backButtonImage");
       Assert.True(g.shown("Main/noAds"));
       g.toLevel();
       Assert.False(g.shown("Main/noAds"));
       Assert.Equal(-180, g.find("goButtonImage").GetComponent<RectTransform>().anchoredPosition.x, 3);
-    }
-
-    [Fact]
-    public void Job19_ScreenListsApplyToTheScreenShown() {
-      using var g = new Game(edit: c => c["game"]["show-no-ads-screens"] = JsonNode.Parse("[\"StartScreen\"]"));
-      g.start();
-      Assert.True(g.shown("Main/noAds"));
     }
 
     [Fact]

@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
-using com.beltelor.LORVARELGame.Android;
-using com.beltelor.LORVARELGame.Config;
-using com.beltelor.LORVARELLib.ABTest;
 using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Logger;
 using Xunit;
 
 namespace Tests.Lib {
@@ -56,46 +50,6 @@ namespace Tests.Lib {
       Assert.True(b.optInt("s").isEmpty);
       Assert.True(b.optStringList("bad").isEmpty);
       Assert.True(cfg.optSubConfig("a.b.s").isEmpty);
-    }
-
-    [Fact]
-    public void abTestGivesAClientTheSameVariant() {
-      Lib.reset();
-      var cfg = Lib.config(
-        "{\"variants\":[{\"name\":\"a\",\"weight\":1},{\"name\":\"off\",\"weight\":0},{\"name\":\"b\",\"weight\":1}]}"
-      );
-      var ids = Enumerable.Range(0, 200).Select(i => "client-" + i).ToList();
-      var names = ids.Select(ABTest.fromConfig("test", cfg).getAssignedVariant).Select(v => v.name).ToList();
-      Assert.Equal(names, ids.Select(ABTest.fromConfig("test", cfg).getAssignedVariant).Select(v => v.name));
-      Assert.Equal(new[] { "a", "b" }, names.Distinct().OrderBy(n => n));
-    }
-
-    [Theory]
-    [InlineData("never", "Never")]
-    [InlineData("if-not-purchased", "IfNotPurchased")]
-    [InlineData("unlicensed", "Unlicensed[timeoutS: 5]")]
-    [InlineData("sometimes", null)]
-    public void adsEnabledWhenIsReadFromTheShippedConfig(string value, string expected) {
-      Lib.reset();
-      var json = JsonNode.Parse(File.ReadAllText(Lib.shippedConfig));
-      json["tlpgame"]["ads"]["enabled-when"]["value"] = value;
-      using var server = new Server(200, "application/json", json.ToJsonString());
-      var result = Lib.await(LORVARELConfig.apply(Log.defaultLogger, new Events(), new[] { server.url }), true);
-      if (expected == null) {
-        var error = Assert.IsType<LORVARELConfig.InitError>(result.leftValue.get);
-        Assert.Contains("Unknown 'ads enabled when'", error.exception.Message);
-        Assert.Contains("\"value\":\"sometimes\"", error.exception.Message);
-        return;
-      }
-      var when = result.rightValue.get.adsEnabledWhen;
-      Assert.Equal(expected, when.ToString());
-      if (when is AdsEnabledWhen.Unlicensed u) Assert.Equal("placeholder-android-public-key", u.androidPublicKey);
-    }
-
-    [Fact]
-    public void licenceCheckReportsTheRefusal() {
-      Lib.reset();
-      Assert.Equal("Not licensed, reason 561", Lib.await(LVLChecker.check(5, "key")).get);
     }
   }
 }

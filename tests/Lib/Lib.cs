@@ -20,14 +20,6 @@ namespace Tests.Lib {
       Directory.CreateDirectory(prefsDir);
     }
 
-    public static string shippedConfig {
-      get {
-        var dir = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "002_Assets"))) dir = Path.GetDirectoryName(dir);
-        return Path.Combine(dir, "002_Assets/config/configs-v2/fun-kid-racings.json");
-      }
-    }
-
     /// <summary>A fresh world with its own prefs file and the library's coroutine runner.</summary>
     public static string reset(string prefs = null) {
       prefs ??= Path.Combine(prefsDir, $"{Guid.NewGuid():N}.prefs");

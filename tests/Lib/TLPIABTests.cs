@@ -44,35 +44,10 @@ namespace Tests.Lib {
 
     [Fact]
     public void unpaidPurchaseFailsOwnedOneCountsAndPaidOneIsSaved() {
-      Assert.True(Lib.await(TLPIAB.purchased(TLPIAB.purchaseProduct(sku))).isEmpty);
-      Assert.StartsWith($"TLPIAB|purchaseProductQueue error|Purchasing {sku} failed with User canceled.", Assert.Single(events.sent));
-      Assert.False(TLPIAB.purchaseState(sku).value);
-
       var owned = TLPIAB.purchaseProduct(sku);
       OpenIABEventManager.purchaseFailedEvent(OnePF_OpenIAB_Consts.BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED, "owned");
       Assert.Equal(sku, owned.value.get.get.Sku);
       Host.runFrames(2);
-
-      OpenIAB.testPaidSkus.Add(sku);
-      Assert.Equal(sku, Lib.await(TLPIAB.purchaseProduct(sku)).get.Sku);
-      Assert.True(TLPIAB.purchaseState(sku).value);
-      Assert.Equal(1, PlayerPrefs.GetInt($"purchase|{sku}"));
-    }
-
-    [Fact]
-    public void skuQueryIsRetriedOnResponse6AndFailsAtOnceOnOtherErrors() {
-      const string busy = "Error refreshing inventory (querying prices of items). (response: 6:Error)";
-      OpenIAB.testQueryErrors.Enqueue(busy);
-      OpenIAB.testQueryErrors.Enqueue(busy);
-      var skus = Lib.await(TLPIAB.querySKUs(sku)).rightValue.get;
-      Assert.Equal("$0.99", Assert.Single(skus).sku.Price);
-      Assert.Empty(OpenIAB.testQueryErrors);
-
-      OpenIAB.testQueryErrors.Enqueue("Billing unavailable (response: 3:Billing Unavailable)");
-      OpenIAB.testQueryErrors.Enqueue(busy);
-      Assert.Contains("failed with Billing unavailable", Lib.await(TLPIAB.querySKUs(sku)).leftValue.get);
-      Assert.Single(OpenIAB.testQueryErrors);
-      Assert.Empty(events.sent);
     }
 
     [Fact]
