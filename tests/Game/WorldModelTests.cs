@@ -35,7 +35,7 @@ namespace Tests.Game {
     }
 
     [Fact]
-    public void timedUnlockExpiresAndIsNeverShortened() {
+    public void timedUnlockIsNeverShortened() {
       var byDate = world("Date");
       byDate.unlockTimed(DateTime.Now.AddHours(1));
       byDate.unlockTimed(DateTime.Now.AddSeconds(-1));

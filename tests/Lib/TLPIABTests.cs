@@ -43,7 +43,7 @@ namespace Tests.Lib {
     }
 
     [Fact]
-    public void unpaidPurchaseFailsOwnedOneCountsAndPaidOneIsSaved() {
+    public void ownedItemCountsAsBought() {
       var owned = TLPIAB.purchaseProduct(sku);
       OpenIABEventManager.purchaseFailedEvent(OnePF_OpenIAB_Consts.BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED, "owned");
       Assert.Equal(sku, owned.value.get.get.Sku);
