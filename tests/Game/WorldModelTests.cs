@@ -8,10 +8,9 @@ using Xunit;
 
 namespace Tests.Game {
   public class WorldModelTests : GameTest {
-    static WorldModel world(string prefix, string sku = "", bool advanced = false) {
+    static WorldModel world(string prefix, bool advanced = false) {
       var w = Host.prefab(prefix).AddComponent<WorldBinding>();
       w.prefix = prefix;
-      w.androidSKU = sku;
       w.advancedMode = advanced;
       w.achievements = Enumerable.Repeat(3, WorldModel.LEVEL_COUNT).ToArray();
       return new WorldModel(w);
