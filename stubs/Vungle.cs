@@ -1,4 +1,4 @@
-// Stand-in for the Vungle video ad SDK: an ad is ready once initialised; a played ad starts, is watched and ends on the next frame; nothing is displayed.
+// Stand-in for the Vungle video ad SDK: an ad is ready once initialised; a played ad starts, is watched (all 15 seconds unless a test sets fewer) and ends on the next frame; nothing is displayed.
 using System;
 
 public static class Vungle {
@@ -6,6 +6,8 @@ public static class Vungle {
   public static event Action<double, double> onAdViewedEvent;
 
   static bool initialized;
+  /// <summary>Seconds of the 15-second ad the player watches before closing it; a test may set fewer.</summary>
+  public static double watchedSeconds = 15;
 
   public static void init(string androidAppId, string iosAppId) {
     initialized = true;
@@ -18,7 +20,7 @@ public static class Vungle {
 
   public static void playAd(bool incentivized) => ServiceStandIns.nextFrame(() => {
     onAdStartedEvent?.Invoke();
-    onAdViewedEvent?.Invoke(15, 15);
+    onAdViewedEvent?.Invoke(watchedSeconds, 15);
     onAdEndedEvent?.Invoke();
     onCachedAdAvailableEvent?.Invoke();
   });

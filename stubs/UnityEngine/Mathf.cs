@@ -10,6 +10,7 @@ namespace UnityEngine {
     public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     public static float Abs(float v) => Math.Abs(v);
+    public static float Sign(float f) => f >= 0 ? 1 : -1;
     public static float Max(float a, float b) => Math.Max(a, b);
     public static float Min(float a, float b) => Math.Min(a, b);
     public static float Sin(float f) => (float)Math.Sin(f);

@@ -29,7 +29,7 @@ namespace Tests.Game {
       Assert.Equal(sources.Select(s => s.clip), Host.played);
       Host.runFrames(30);
       Assert.All(sources, s => Assert.True(s.gameObject));
-      Host.runFrames(10);
+      Host.runFrames(14);
       Assert.All(sources, s => Assert.False(s.gameObject));
     }
 

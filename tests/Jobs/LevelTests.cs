@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Assets.Code;
 using Assets.Code.GamePlugins;
 using Assets.Code.Models;
@@ -106,6 +107,16 @@ namespace Tests.Jobs {
       g.win();
       Assert.StartsWith("Backflips 1 | Frontflips 0", g.text("levelFinished/advanced"));
       Assert.EndsWith("| Perfect run", g.text("levelFinished/advanced"));
+    }
+
+    [Fact]
+    public void Job12_ReversesWithTheHighSpeedCutOff() {
+      using var g = new Game(GameKind.advanced);
+      g.start().toLevel();
+      typeof(AdvancedCar).GetField("disableMotorOnHighSpeed", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(g.car, true);
+      Host.keyDown(KeyCode.DownArrow);
+      g.frames(3);
+      Assert.All(g.car.GetComponentsInChildren<HingeJoint2D>(), j => Assert.True(j.useMotor && j.motor.motorSpeed < 0));
     }
 
     [Fact]

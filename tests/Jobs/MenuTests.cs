@@ -75,11 +75,13 @@ namespace Tests.Jobs {
       Assert.Null(g.dialog);
       Assert.True(g.sent("Button", "Click", "Back"));
       Assert.Equal("WorldUnlockScreen", g.screen);
-      g.frames(30);
+      // A second back during the dialog's slide-out goes to the screen behind.
       escape(g);
       Assert.Equal("WorldSelectScreen", g.screen);
+      g.frames(30);
       g.click("backButtonImage");
       Assert.Equal("StartScreen", g.screen);
+      Assert.NotSame(Dialog.create("a"), Dialog.create("b"));
     }
 
     static void escape(Game g) {

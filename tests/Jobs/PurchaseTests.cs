@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Threading;
 using com.beltelor.LORVARELGame;
 using Example;
@@ -51,6 +52,16 @@ namespace Tests.Jobs {
       g.win();
       Assert.Equal("WorldUnlockScreen", g.screen);
       Assert.Equal("Time over", g.dialog);
+    }
+
+    [Fact]
+    public void Job06_RewardedAdClosedEarlyUnlocksNothing() {
+      using var g = new Game(edit: c => c["tlpgame"]["ads"]["incentivized"]["services"]["enabled"] = JsonNode.Parse("[{\"name\": \"vungle\", \"weight\": 1}]"));
+      Vungle.watchedSeconds = 2;
+      g.start().clickAll("start", "Forest", "watchAds");
+      g.frames(3);
+      Assert.True(g.logged("[Vungle] onAdViewedEvent"));
+      Assert.Equal("WorldUnlockScreen", g.screen);
     }
 
     [Fact]

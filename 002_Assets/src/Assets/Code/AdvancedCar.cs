@@ -100,9 +100,10 @@ namespace Assets.Code {
 
         var useMotor = computedAccelerate || goBack;
 
-        // jointSpeed above the target motor speed means the wheel already spins faster than the
-        // motor would drive it, so the motor is released instead of holding it back.
-        if(disableMotorOnHighSpeed && joint.jointSpeed > -negativeWheelSpeed) {
+        // jointSpeed beyond the target motor speed, in the direction the motor drives, means the
+        // wheel already spins faster than the motor would drive it, so the motor is released
+        // instead of holding it back.
+        if(disableMotorOnHighSpeed && joint.jointSpeed * Mathf.Sign(motor.motorSpeed) > Mathf.Abs(motor.motorSpeed)) {
           useMotor = false;
         }
 
@@ -133,7 +134,7 @@ namespace Assets.Code {
       // lastWheelCollision counts updates since contact, so multiplying by fixedDeltaTime gives
       // seconds. The loss fires only once both that value and time since last movement exceed
       // cantMoveDelaySeconds.
-      if(flippedOver && Time.time - System.Math.Max(lastWheelCollision * Time.fixedDeltaTime, lastMoveTime) > cantMoveDelaySeconds) {
+      if(flippedOver && System.Math.Min(lastWheelCollision * Time.fixedDeltaTime, Time.time - lastMoveTime) > cantMoveDelaySeconds) {
           lost = true;
       }
 

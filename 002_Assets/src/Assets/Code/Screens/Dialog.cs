@@ -180,7 +180,9 @@ namespace Assets.Code.Screens
 
         public void close()
         {
-            // The overlay is hidden at once, so the screen behind is usable during the slide-out.
+            // The overlay is hidden at once, so the screen behind is usable during the slide-out,
+            // and back no longer reaches this dialog.
+            if (currentDialog == this) currentDialog = null;
             overlay.gameObject.SetActive(false);
             if (useAnimation)
             {

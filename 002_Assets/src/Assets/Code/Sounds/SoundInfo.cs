@@ -30,9 +30,9 @@ namespace Assets.Code.Sounds {
         pitch: Random.Range(pitchRange.min, pitchRange.max), 
         volume: Random.Range(volumeRange.min, volumeRange.max) * volume
       );
-      var timeToDestroy = source.clip.length;
-      // The extra 0.1 seconds leaves a margin past the clip's length before the audio object is
-      // removed.
+      var timeToDestroy = source.clip.length / Mathf.Abs(source.pitch);
+      // The clip plays for its length over the pitch; the extra 0.1 seconds leaves a margin past
+      // that before the audio object is removed.
       Destroy(source.gameObject, timeToDestroy + 0.1f);
       return source;
     }

@@ -144,7 +144,7 @@ namespace com.beltelor.LORVARELGame {
           ScreenOrientation.Portrait, ScreenOrientation.PortraitUpsideDown 
         }
         : new[] {
-          ScreenOrientation.LandscapeLeft, ScreenOrientation.LandscapeLeft, 
+          ScreenOrientation.LandscapeLeft,
           ScreenOrientation.LandscapeRight
         };
       // Autorotation is limited to the chosen orientation pair.

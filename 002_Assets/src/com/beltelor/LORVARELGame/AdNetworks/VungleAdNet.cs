@@ -68,9 +68,10 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
                     Vungle.onCachedAdAvailableEvent += () => hasAd.value = true;
 
                     // Any viewed event, including from a plain interstitial, completes a pending
-                    // rewarded promise with true regardless of watch time.
+                    // rewarded promise, with true only for a completed view (Vungle counts 80% of
+                    // the video as one).
                     Vungle.onAdViewedEvent += (timeWatched, totalDuration) => {
-                        videoWatched.each(f => f.complete(true));
+                        videoWatched.each(f => f.complete(timeWatched >= totalDuration * 0.8));
                         videoWatched = F.none<Promise<bool>>();
                     };
                     
