@@ -31,7 +31,7 @@ namespace Tests.Jobs {
   /// </summary>
   sealed class Game : IDisposable {
     /// <summary>The configuration file the game's settings point at, as run.sh serves it.</summary>
-    static readonly string shipped = Path.GetFullPath(here() + "/../../../002_Assets/config" + new Uri(LORVARELSettings.configurationUrls[0]).AbsolutePath);
+    static readonly string shipped = Path.GetFullPath(here() + "/../../../Assets/config" + new Uri(LORVARELSettings.configurationUrls[0]).AbsolutePath);
     const BindingFlags all = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
     static readonly com.beltelor.LORVARELLib.Concurrent.Future<bool> billing = TLPIAB.billingSupported;
 
