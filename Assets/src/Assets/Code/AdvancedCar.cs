@@ -25,7 +25,7 @@ namespace Assets.Code {
     [SerializeField] private bool disableMotorOnHighSpeed = false;
     [SerializeField] private float tiltStrength = 1;
     [SerializeField] private float maxTiltSpeed = 1;
-    [System.NonSerialized] public int lastWheelCollision = 0;
+    [System.NonSerialized] public int framesSinceWheelCollision = 0;
     [System.NonSerialized] public int framesSinceHeadCollision = 0;
     private bool flippedOver;
     private float lastMoveTime;
@@ -131,15 +131,15 @@ namespace Assets.Code {
         lastMoveTime = Time.time;
       }
 
-      // lastWheelCollision counts updates since contact, so multiplying by fixedDeltaTime gives
-      // seconds. The loss fires only once both that value and time since last movement exceed
+      // framesSinceWheelCollision counts updates since contact, so multiplying by fixedDeltaTime
+      // gives seconds. The loss fires only once both that value and time since last movement exceed
       // cantMoveDelaySeconds.
-      if(flippedOver && System.Math.Min(lastWheelCollision * Time.fixedDeltaTime, Time.time - lastMoveTime) > cantMoveDelaySeconds) {
+      if(flippedOver && System.Math.Min(framesSinceWheelCollision * Time.fixedDeltaTime, Time.time - lastMoveTime) > cantMoveDelaySeconds) {
           lost = true;
       }
 
       // Airborne means no wheel contact for at least 3 updates and no head contact in the last 2.
-      var inAir = lastWheelCollision >= 3 && !(framesSinceHeadCollision < 2);
+      var inAir = framesSinceWheelCollision >= 3 && !(framesSinceHeadCollision < 2);
       // Quadrant 0 spans both sides of upright (z below 45 or from 315 up), so a full rotation
       // passes 1, 2, 3 back to 0 or the reverse.
       var quadrant =
@@ -192,16 +192,16 @@ namespace Assets.Code {
         }
       }
 
-      var leftWheelieOutOfGround = framesSinceWheelLeftCollision <= 3;
-      var rightWheelieOutOfGround = framesSinceWheelRightCollision <= 3;
+      var leftWheelOnGround = framesSinceWheelLeftCollision <= 3;
+      var rightWheelOnGround = framesSinceWheelRightCollision <= 3;
 
       var wheelieState = WheelieState.NONE;
       // Exactly one wheel touched in the last 3 updates. Both touching or neither means no
       // wheelie.
-      if(leftWheelieOutOfGround ^ rightWheelieOutOfGround) {
-        if(leftWheelieOutOfGround) {
+      if(leftWheelOnGround ^ rightWheelOnGround) {
+        if(leftWheelOnGround) {
           wheelieState = WheelieState.BACK;
-        } else if(rightWheelieOutOfGround) {
+        } else if(rightWheelOnGround) {
           wheelieState = WheelieState.FRONT;
         }
 
@@ -248,7 +248,7 @@ namespace Assets.Code {
       // The counters are incremented at the end so a collision callback that resets them is seen
       // as 0 on the next update.
       framesSinceWheelLeftCollision++; framesSinceWheelRightCollision++;
-      lastWheelCollision++;
+      framesSinceWheelCollision++;
       framesSinceHeadCollision++;
     }
 
@@ -290,7 +290,7 @@ namespace Assets.Code {
         }
       }
 
-      wheelCollisions.subscribe(c => lastWheelCollision = 0);
+      wheelCollisions.subscribe(c => framesSinceWheelCollision = 0);
       leftWheel.gameObject.EnsureComponent<Utils.Collision2DObs>().collisionEnterStay.subscribe(c => framesSinceWheelLeftCollision = 0);
       rightWheel.gameObject.EnsureComponent<Utils.Collision2DObs>().collisionEnterStay.subscribe(c => framesSinceWheelRightCollision = 0);
       
@@ -322,12 +322,12 @@ namespace Assets.Code {
     }
 
     private static void changeMaterialFriction(float newFriction, Rigidbody2D wheel) {
-        var newMaterial = wheel.GetComponent<Collider2D>();
+        var wheelCollider = wheel.GetComponent<Collider2D>();
         // Changing a shared physics material would affect every collider using it, so each wheel
         // gets its own copy.
-        var materialInstance = Instantiate(newMaterial.sharedMaterial);
+        var materialInstance = Instantiate(wheelCollider.sharedMaterial);
         materialInstance.friction = newFriction;
-        newMaterial.sharedMaterial = materialInstance;
+        wheelCollider.sharedMaterial = materialInstance;
     }
   }
 }

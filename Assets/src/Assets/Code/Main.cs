@@ -524,7 +524,7 @@ namespace Assets.Code {
         else {
           buttonEvent("Next level");
           // Level 12 is treated as the last level. Next goes back instead of loading level 13.
-          if (selectedLevel >= 12) {
+          if (selectedLevel >= WorldModel.LEVEL_COUNT) {
             sc.back();
           }
           else {

@@ -35,11 +35,11 @@ namespace Assets.Code.Pony
       // The Select is lazy, so parse errors surface inside this loop; items added before a bad
       // entry are kept.
       try {
-        var parts =
+        var items =
           serialized.Split(new[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries)
           .Select(item => new PonyItemData(item));
 
-        foreach (var item in parts) {
+        foreach (var item in items) {
           unlockedItems.Add(item);
         }
       } catch (System.Exception e) {

@@ -52,7 +52,6 @@ namespace Assets.Code.Screens
             car.flipPerformed.subscribe(t =>
             {
                 var back = t._1;
-                var rotations = t._2;
                 if (back)
                 {
                     // Restart replays the whole sequence, including the 2 second hold, when a flip

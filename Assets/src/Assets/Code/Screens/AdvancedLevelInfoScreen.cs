@@ -26,8 +26,8 @@ namespace Assets.Code.Screens
             // including after changeControls.
             Settings.accelerometerControls.subscribe(accel =>
             {
-                controlsTilt.gameObject.SetActive(accel);
-                controlsButtons.gameObject.SetActive(!accel);
+                controlsTilt.SetActive(accel);
+                controlsButtons.SetActive(!accel);
             });
         }
 
@@ -38,7 +38,6 @@ namespace Assets.Code.Screens
         {
             WorldModel worldModel = selectedWorld.value;
             var achievements = worldModel.binding.achievements[levelNumber-1];
-            var complete = worldModel.getAchievements(levelNumber);
 
             return this;
         }

@@ -48,15 +48,15 @@ namespace Assets.Code.Screens
             for (var i = 0; i < pageSize; i++)
             {
                 // Exactly pageSize buttons are made once and reused for every page.
-                var newbutton = Instantiate(button);
-                newbutton.transform.SetParent(grid.transform, false);
-                newbutton.gameObject.SetActive(true);
+                var newButton = Instantiate(button);
+                newButton.transform.SetParent(grid.transform, false);
+                newButton.gameObject.SetActive(true);
 
                 // A per-iteration copy so each closure keeps its own slot number.
                 var number = i;
-                newbutton.gameObject.uiClick().subscribe(_ => buttonClicked(number));
+                newButton.gameObject.uiClick().subscribe(_ => buttonClicked(number));
 
-                buttons.Add(newbutton);
+                buttons.Add(newButton);
             }
 
             // Setup buttons

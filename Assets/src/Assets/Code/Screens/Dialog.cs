@@ -62,7 +62,7 @@ namespace Assets.Code.Screens
             // entry.
             Dialog.pool = new GameObjectPool<Dialog>("Dialog pool", 
                 () => UnityEngine.Object.Instantiate(prefab), 
-                go => go.input.text = "", go => { });
+                dialog => dialog.input.text = "", go => { });
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Assets.Code.Screens
         }
 
         public static Dialog create(string text, string button1Text = null, ButtonColor button1Color = ButtonColor.ORANGE,
-            string button2Text = null, ButtonColor button2Color = ButtonColor.GREEN, bool closeButton = true, bool instantiateSeparatly = false,
+            string button2Text = null, ButtonColor button2Color = ButtonColor.GREEN, bool closeButton = true, bool instantiateSeparately = false,
             bool useInput = false,
             float width = 600, float height = 350, bool closeOnAnyButton = true)
         {
@@ -92,7 +92,7 @@ namespace Assets.Code.Screens
             dialog.closeButton.SetActive(closeButton);
             // A separate dialog gets no overlay and no animation, and is not tracked for back
             // handling.
-            dialog.overlay.SetActive(!instantiateSeparatly);
+            dialog.overlay.SetActive(!instantiateSeparately);
             dialog.input.gameObject.SetActive(useInput);
             if (useInput) dialog.placeHolder.text = "Enter text...";
             dialog.setupButton(dialog.button1, button1Text, button1Color, closeOnAnyButton);
@@ -100,10 +100,10 @@ namespace Assets.Code.Screens
             // New subscriptions are added on every create. destroy resets the click forwarders
             // before the dialog is pooled again.
             dialog.onClose.subscribe(_ => dialog.close());
-            dialog.useAnimation = !instantiateSeparatly;
+            dialog.useAnimation = !instantiateSeparately;
             // Only the newest tracked dialog is kept. An earlier one still open will no longer
             // close on back.
-            if (!instantiateSeparatly) currentDialog = dialog;
+            if (!instantiateSeparately) currentDialog = dialog;
             dialog.show();
 
             return dialog;
@@ -183,7 +183,7 @@ namespace Assets.Code.Screens
             // The overlay is hidden at once, so the screen behind is usable during the slide-out,
             // and back no longer reaches this dialog.
             if (currentDialog == this) currentDialog = null;
-            overlay.gameObject.SetActive(false);
+            overlay.SetActive(false);
             if (useAnimation)
             {
                 transform

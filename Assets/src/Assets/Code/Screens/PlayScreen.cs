@@ -392,14 +392,11 @@ namespace Assets.Code.Screens {
     }
 
     public override bool disable(Screen newScreen) {
-      {
-        // Opening the parental gate only pauses play; any other screen destroys the custom UI and
-        // unloads the level.
-        var s = newScreen as ParentalGateScreen;
-        if (s != null) {
-          pause();
-          return true;
-        }
+      // Opening the parental gate only pauses play; any other screen destroys the custom UI and
+      // unloads the level.
+      if (newScreen is ParentalGateScreen) {
+        pause();
+        return true;
       }
 
       if (customUI) {
@@ -519,12 +516,12 @@ namespace Assets.Code.Screens {
         // A hit plays when fewer than 4 of this sound are already active, or, for a soft hit
         // (relative speed under 8), only when none is; && binds tighter than ||, so the soft-hit
         // clause only matters where the general limit is lower than 1.
-        bool playsound = relVelocity < 8 && prevSimultaneousSounds < 1 || prevSimultaneousSounds < 4;
+        bool playSound = relVelocity < 8 && prevSimultaneousSounds < 1 || prevSimultaneousSounds < 4;
         if (soundPrefab.customDelay) {
           // With customDelay the general limit becomes maxSimultaneousSounds instead of 4.
-          playsound = relVelocity < 8 && prevSimultaneousSounds < 1 || prevSimultaneousSounds < soundPrefab.maxSimultaneousSounds;
+          playSound = relVelocity < 8 && prevSimultaneousSounds < 1 || prevSimultaneousSounds < soundPrefab.maxSimultaneousSounds;
         }
-        if (playsound) {
+        if (playSound) {
           prevSimultaneousSounds++;
           var audioSource = soundPrefab.play();
           // Soft hits scale volume linearly with speed, e.g. relative speed 4 gives half volume;

@@ -26,9 +26,9 @@ namespace Assets.Code.Sounds
             if (optionalPreloop)
             {
                 delay = optionalPreloop.length;
-                inrernalPlay(optionalPreloop, go, 1, volume);
+                internalPlay(optionalPreloop, go, 1, volume);
             }
-            return inrernalPlay(loop, go, 1, volume, true, delay);
+            return internalPlay(loop, go, 1, volume, true, delay);
         }
 
         public float calculateVolume(Vector3 position)

@@ -25,7 +25,7 @@ namespace Assets.Code.Sounds {
     bool useCustom { get { return customDelay; } }
 
     public AudioSource play(float volume = 1) {
-      var source = inrernalPlay(
+      var source = internalPlay(
         clips.random().get, 
         pitch: Random.Range(pitchRange.min, pitchRange.max), 
         volume: Random.Range(volumeRange.min, volumeRange.max) * volume

@@ -11,7 +11,7 @@ namespace Assets.Code.Sounds
         /// Each call adds a new AudioSource, so repeated calls on one object stack sources. With no
         /// object given, a new "Audio" GameObject is created.
         /// </summary>
-        protected AudioSource inrernalPlay(AudioClip clip, GameObject go = null, float pitch = 1, float volume = 1, bool loop = false, float delay = 0)
+        protected AudioSource internalPlay(AudioClip clip, GameObject go = null, float pitch = 1, float volume = 1, bool loop = false, float delay = 0)
         {
             if (go == null)
             {
