@@ -56,8 +56,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         public static readonly AdNetworkProvider.IFactory factory = 
             new AdNetworkProvider.Factory<SupersonicFactoryData>(
                 NETWORK, new[] { RuntimePlatform.Android }, config => {
-                    var cfg = config.supersonic;
-                    return createData(new SupersonicFactoryData(cfg));
+                    return createData(new SupersonicFactoryData(config.supersonic));
                 },
                 inters: data => {
                     // This factory never starts the agent itself, so it relies on

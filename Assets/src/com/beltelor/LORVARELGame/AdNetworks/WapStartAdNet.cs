@@ -31,10 +31,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
                         );
                     // Returns an empty option when the IP is missing, which callers treat as the
                     // network being unavailable.
-                    return ipOpt.map(ip => {
-                        var wapstart = new WapStart(configPicker(config), ip);
-                        return createData(wapstart);
-                    });
+                    return ipOpt.map(ip => createData(new WapStart(configPicker(config), ip)));
                 }, (wapstart, type) => new BannerFns(
                     network,
                     show: () => {

@@ -98,9 +98,9 @@ namespace com.beltelor.LORVARELGame.Config {
         err => (GeocodingError) new GeocodingWWWError(err),
         www => {
         var parts = www.text.Replace("\"", "").Split(',');
-        var zc = parts[6].Trim();
+        var zipCode = parts[6].Trim();
         return new GeocodeResult(
-          parts[0], parts[1].ToLower(), zc == "" ? F.none<string>() : F.opt(zc)
+          parts[0], parts[1].ToLower(), zipCode == "" ? F.none<string>() : F.opt(zipCode)
         );
       }
       )).timeout(geocodingTimeout, () => (GeocodingError) new GeocodingExpired(geocodingUrl, geocodingTimeout));
@@ -156,18 +156,18 @@ namespace com.beltelor.LORVARELGame.Config {
       var geocodeOptF = 
         Future.firstOfSuccessfulCollect(geocodingUrls.Select(url =>
           geocode(url, geocodingTimeoutS)
-          .mapE(countryCode => F.t(countryCode, url))
+          .mapE(geocodeResult => F.t(geocodeResult, url))
         ))
         .tap(_ => _.onComplete(either => either.voidFold(
           errors => {
             if (log.isInfo) log.info($"Geocoding failed with: {errors.asString(true)}");
             // The event label is "expired" whatever kind of failure occurred.
-            analytics.Event("errors", "geocoding", "expired");
+            analytics.Event(LORVARELGame.C_ERRORS, "geocoding", "expired");
           },
           t => {
             if (log.isInfo) log.info($"Geocoding completed from {t._2}, value={t._1}");
             analytics.Event("geocoding", "geocoded", t._1.countryCode);
-            analytics.Event("fetches", "geocoding", t._2);
+            analytics.Event(LORVARELGame.C_FETCHES, "geocoding", t._2);
           }
         )))
         .map(either => either.map(t => t._1).toOpt());
@@ -200,10 +200,9 @@ namespace com.beltelor.LORVARELGame.Config {
         ).tap(_ => _.onComplete(either => {
           // Only a successful fetch is logged here; failures are reported in the onFailure handler
           // below.
-          var ro = either.rightValue;
-          ro.each(t => {
+          either.rightValue.each(t => {
             Log.info($"Config fetched from {t._2}");
-            analytics.Event("fetches", "config", t._2);
+            analytics.Event(LORVARELGame.C_FETCHES, "config", t._2);
           });
         }));
       });
@@ -232,12 +231,11 @@ namespace com.beltelor.LORVARELGame.Config {
       // Failures that carry a programmer error message are logged as errors, and the rest only at
       // info level. The analytics event is sent in both cases.
       result.onFailure(err => {
-        var pie = err.programmerErrorMessage();
-        pie.voidFold(
+        err.programmerErrorMessage().voidFold(
           () => { if (log.isInfo) log.info($"Config fetch failed with error: {err}"); },
           log.error
         );
-        analytics.Event("errors", "config", null);
+        analytics.Event(LORVARELGame.C_ERRORS, "config", null);
       });
       return result;
     }
@@ -440,21 +438,21 @@ namespace com.beltelor.LORVARELGame.Config {
               panelType == "right" ? Kidoz.PANEL_TYPE.RIGHT :
               F.throws<Kidoz.PANEL_TYPE>(new ArgumentException($"Unknown panel type: {panelType}"));
             var handlePosition = c.getString("handle-position");
-            var handlePositionRnum =
+            var handlePositionEnum =
               handlePosition == "start" ? Kidoz.HANDLE_POSITION.START :
               handlePosition == "center" ? Kidoz.HANDLE_POSITION.CENTER :
               handlePosition == "end" ? Kidoz.HANDLE_POSITION.END :
               F.throws<Kidoz.HANDLE_POSITION>(new ArgumentException($"Unknown handle position type: {handlePosition}"));
-            return new KidozCfg.SdkButton(panelTypeEnum, handlePositionRnum);
+            return new KidozCfg.SdkButton(panelTypeEnum, handlePositionEnum);
           });
         // The plain string form "game-button" is checked first. Otherwise a sub-config whose own
         // "mode" is "sdk-button" is used. If neither matches, an exception is thrown, which apply
         // reports as an InitError.
-        Either<KidozCfg.GameButton, KidozCfg.SdkButton> eth = 
+        Either<KidozCfg.GameButton, KidozCfg.SdkButton> mode = 
           gbOpt.isDefined ? gbOpt.get.left().r<KidozCfg.SdkButton>() : 
           sbOpt.isDefined ? sbOpt.get.right().l<KidozCfg.GameButton>() : 
-          F.throws<Either<KidozCfg.GameButton, KidozCfg.SdkButton>>(new ArgumentException($"Can't parse kidoz mode from key '{"mode"}'!"));
-        return new KidozCfg(cfg.getString("publisher-id"), cfg.getString("security-token"), eth);
+          F.throws<Either<KidozCfg.GameButton, KidozCfg.SdkButton>>(new ArgumentException("Can't parse kidoz mode from key 'mode'!"));
+        return new KidozCfg(cfg.getString("publisher-id"), cfg.getString("security-token"), mode);
       });
       ogury = getAdCfg(AdNetwork.OGury).mapVal(cfg =>
         new OGuryCfg(cfg.getBool("eula-at-init"), cfg.getFloat("max-wait-for-ad-s"))
@@ -492,7 +490,7 @@ namespace com.beltelor.LORVARELGame.Config {
         new InLocoMediaCfg(cfg.getString("app-id"), cfg.getString("app-secret"))
       );
       // The same builder reads both WapStart sections, so both must have the same keys.
-      Fn<IConfig, WapStartCfg> waStartCfg = cfg => {
+      Fn<IConfig, WapStartCfg> readWapStartCfg = cfg => {
         return new WapStartCfg(
           cfg.getInt("app-id"),
           cfg.getInt("interstitial-width"), cfg.getInt("interstitial-height"),
@@ -501,8 +499,8 @@ namespace com.beltelor.LORVARELGame.Config {
           cfg.getIntList("interstitial-types").ToArray(), cfg.getIntList("banner-types").ToArray()
         );
       };
-      wapStartCfg = getAdCfg(AdNetwork.WapStart).mapVal(waStartCfg);
-      wapStartCfg2 = getAdCfg(AdNetwork.WapStart2).mapVal(waStartCfg);
+      wapStartCfg = getAdCfg(AdNetwork.WapStart).mapVal(readWapStartCfg);
+      wapStartCfg2 = getAdCfg(AdNetwork.WapStart2).mapVal(readWapStartCfg);
 
       // Names are mapped through AdNetworkNames, so duplicates in the list collapse into one
       // entry.
