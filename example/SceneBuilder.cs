@@ -269,7 +269,7 @@ namespace Example {
 
     static T add<T>(string name, Object parent, bool active = true) where T : Component => node(name, parent, active).AddComponent<T>();
 
-    const BindingFlags fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+    const BindingFlags fieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
     /// <summary>
     /// Each unset serialized field (public or [SerializeField]) of type GameObject, Transform or a concrete component
@@ -277,7 +277,7 @@ namespace Example {
     /// </summary>
     static T fill<T>(T c) where T : Component {
       for (var t = c.GetType(); t.Namespace?.StartsWith("UnityEngine") != true; t = t.BaseType)
-        foreach (var f in t.GetFields(fields)) {
+        foreach (var f in t.GetFields(fieldFlags)) {
           var type = f.FieldType;
           if (f.IsDefined(typeof(NonSerializedAttribute)) || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) ||
               type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract ||
@@ -292,8 +292,8 @@ namespace Example {
     /// <summary>Sets a serialized field as the editor does (private [SerializeField] ones too).</summary>
     static void set(object o, string field, object value) {
       var t = o.GetType();
-      while (t.GetField(field, fields) == null) t = t.BaseType;
-      t.GetField(field, fields).SetValue(o, value);
+      while (t.GetField(field, fieldFlags) == null) t = t.BaseType;
+      t.GetField(field, fieldFlags).SetValue(o, value);
     }
   }
 }
