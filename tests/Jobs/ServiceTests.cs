@@ -155,7 +155,7 @@ namespace Tests.Jobs {
       var ab = type.GetMethod("a").Invoke(null, new object[] { "ab", cfg.getSubConfig("ab") });
       Assert.Equal("b", ((ABTestVariant)type.GetField("variant").GetValue(ab)).name);
       type.GetMethod("registerView").Invoke(ab, null);
-      type.GetMethod("registerAcion").Invoke(ab, new object[] { "tap" });
+      type.GetMethod("registerAction").Invoke(ab, new object[] { "tap" });
       Assert.True(g.sent("AB Colors", "b", "AB View") && g.sent("AB Colors", "b", "tap"));
       var split = ABTest.fromConfig("split", cfg.getSubConfig("split"));
       var names = Enumerable.Range(0, 20).Select(i => split.getAssignedVariant("client " + i).name).ToList();

@@ -25,7 +25,7 @@ namespace com.beltelor.LORVARELGame.Extensions {
       if (useAnalytics) LORVARELGame.instance.analytics.Event($"AB {name}", variant.name, "AB View");
     }
 
-    public void registerAcion(string action) {
+    public void registerAction(string action) {
       if (useAnalytics) LORVARELGame.instance.analytics.Event($"AB {name}", variant.name, action);
     }
   }
