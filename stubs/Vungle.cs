@@ -6,8 +6,9 @@ public static class Vungle {
   public static event Action<double, double> onAdViewedEvent;
 
   static bool initialized;
-  /// <summary>Seconds of the 15-second ad the player watches before closing it; a test may set fewer.</summary>
-  public static double watchedSeconds = 15;
+  public const double adSeconds = 15;
+  /// <summary>Seconds of the ad the player watches before closing it; a test may set fewer.</summary>
+  public static double watchedSeconds = adSeconds;
 
   public static void init(string androidAppId, string iosAppId) {
     initialized = true;
@@ -20,7 +21,7 @@ public static class Vungle {
 
   public static void playAd(bool incentivized) => ServiceStandIns.nextFrame(() => {
     onAdStartedEvent?.Invoke();
-    onAdViewedEvent?.Invoke(watchedSeconds, 15);
+    onAdViewedEvent?.Invoke(watchedSeconds, adSeconds);
     onAdEndedEvent?.Invoke();
     onCachedAdAvailableEvent?.Invoke();
   });

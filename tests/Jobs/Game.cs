@@ -91,7 +91,7 @@ namespace Tests.Jobs {
       OpenIAB.testPaidSkus.Clear();
       OpenIAB.testQueryErrors.Clear();
       ((Queue<System.Action>)get(typeof(Vungle).Assembly.GetType("ServiceStandIns"), "queue")).Clear();
-      Vungle.watchedSeconds = 15;
+      Vungle.watchedSeconds = Vungle.adSeconds;
       ((IDictionary)get(DConsole.instance, "registered")).Clear();
       Dialog.currentDialog = null;
       Level.onLoad = null;

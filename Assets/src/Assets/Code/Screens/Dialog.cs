@@ -62,7 +62,7 @@ namespace Assets.Code.Screens
             // entry.
             Dialog.pool = new GameObjectPool<Dialog>("Dialog pool", 
                 () => UnityEngine.Object.Instantiate(prefab), 
-                dialog => dialog.input.text = "", go => { });
+                dialog => dialog.input.text = "", dialog => { });
         }
 
         /// <summary>
